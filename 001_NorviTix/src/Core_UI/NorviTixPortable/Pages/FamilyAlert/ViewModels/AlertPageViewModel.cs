@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NorviTix.Models;
+using XLabs.Forms.Mvvm;
+using Xamarin.Forms;
+using Newtonsoft.Json;
+using System.Windows.Input;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace NorviTix.ViewModels
+{
+    public class AlertPageViewModel : ViewModel
+    {
+        public AlertPageViewModel()
+        {
+            isfamilycanadd = false;
+            Firstload();
+            Setfamilycanadd();
+        }
+
+        public ICommand ChangeSetting { get; private set; }
+ 
+        private bool isfamilycanadd;
+        private async void Setfamilycanadd()
+        {
+            //带来家人和宠物
+            await Task.Delay(500);
+            this.isfamilycanadd = true;
+
+        }
+        private bool _isLoading = false;
+        private bool _bufangflag = false;
+        private bool _habitflag = false;
+        private bool _chekuangflag = false;
+        private bool _pinganflag = false;
+
+        private async void SwichChange(string switchValue,bool value)
+        {
+                     
+            try
+            {
+                
+                var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                httpClient.BaseAddress = new System.Uri("https://open.api.example/");
+              
+                var response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=pushsetting&userid=" + (int)App.Current.Properties["USER_ID"] + "&type=" + switchValue + "&value=" + (value == true ? 1 : 0) + "");
+                var msg = response.Content.ReadAsStringAsync().Result;
+                if (msg == "1")
+                {                 
+                     
+                }
+            }
+            catch (Exception ex)
+            {                
+            }
+        }
+        public bool isLoading
+        {
+            get { return _isLoading; }
+
+            set { SetProperty(ref _isLoading, value); }
+        }
+
+        public bool bufangflag
+        {
+            get { return _bufangflag; }
+
+            set {                
+                SetProperty(ref _bufangflag, value);
+                SwichChange("1", value);
+             }
+        }
+        public bool habitflag
+        {
+            get { return _habitflag; }
+
+            set {              
+                SetProperty(ref _habitflag, value);                
+                SwichChange("2", value);
+             }
+        }
+
+        public bool chekuangflag
+        {
+            get { return _chekuangflag; }
+
+            set {                
+                SetProperty(ref _chekuangflag, value);
+                SwichChange("3", value);
+             }
+        }
+
+        public bool pinganflag
+        {
+            get { return _pinganflag; }
+
+            set {               
+                SetProperty(ref _pinganflag, value);
+                SwichChange("4", value);
+                if (isfamilycanadd && value == true)//带来家人和宠物    
+                {
+                    NavigateNew();
+                }
+             }
+        }
+        /// <summary>
+        /// 页面加载
+        /// </summary>
+        private async void Firstload()
+        {
+            this.isLoading = true;
+
+            var userlist = await GetData();
+            this.isLoading = false;
+            if (userlist != null)
+            {
+
+                if (userlist.bufangflag == "1")
+                {
+                    this.bufangflag = true;
+                }
+                if (userlist.habitflag == "1")
+                {
+                    this.habitflag = true;
+                }
+                if (userlist.chekuangflag == "1")
+                {
+                    this.chekuangflag = true;
+                }
+                if (userlist.pinganflag == "1")
+                {
+                    this.pinganflag = true;
+                }
+
+            }
+
+
+
+        }
+        /// <summary>
+        /// 获取数据
+        /// </summary>
+        /// <returns></returns>
+        private async Task<pushsetting> GetData()
+        {
+            
+            try
+            {
+
+                if (CommonClass.CheckProperties("USER_ID"))
+                {                 
+                    
+                    var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    httpClient.BaseAddress = new System.Uri("https://open.api.example/");
+                
+                    var response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getpushsetting&userid=" + (int)App.Current.Properties["USER_ID"] + "");
+                    var msg = response.Content.ReadAsStringAsync().Result;
+                    if (msg != "0" && msg != "-1")                    
+                    {
+                        
+                        List<pushsetting> result = JsonConvert.DeserializeObject<List<pushsetting>>(msg);
+                        var model = result.FirstOrDefault();
+                        return model;
+
+                    }
+                    else
+                    {
+                        return null;
+                    }
+
+                }
+                else
+                {
+                    return null;
+                }
+            }
+            catch (Exception ex)
+            {
+                return null;
+            }
+           
+        }
+        /// <summary>
+        /// 跳转新页面
+        /// </summary>
+        private async void NavigateNew()
+        {
+          
+            var Newpage = new FamilyList(){
+                BindingContext = new FamilyListViewModel(),
+               
+            };
+            NavigationPage.SetHasNavigationBar(Newpage,false);
+
+            await this.Navigation.PushAsync(Newpage);
+            
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace NorviTix
+{
+    public struct TapLockVars
+    {
+        public bool Locked;
+
+    }
+
+    public interface ITapLock
+    {
+        TapLockVars TapLockVars { get; set; }
+
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using NorviTix.Models;
+using Xamarin.Forms;
+using XLabs.Forms.Mvvm;
+
+namespace NorviTix.ViewModels
+{
+    public class SelectCarnotypeViewModel: ViewModel
+    {
+        public SelectCarnotypeViewModel() {
+            Firstload();
+        }
+       async void Firstload() {
+            CarnotypeList = await GetData();
+        }
+        public List<CarnotypeViewModel> CarnotypeList
+        {
+            get { return _carnotypeList; }
+            set { SetProperty(ref _carnotypeList, value); }
+        }
+        private List<CarnotypeViewModel> _carnotypeList;
+     async Task<List<CarnotypeViewModel>> GetData() {
+            try
+            {
+                HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                httpClient.BaseAddress = new Uri("http://apis.haoservice.com/weizhang/hpzl");
+                String result = (await httpClient.GetAsync("?key=YOUR_API_KEY")).Content.ReadAsStringAsync().Result;
+                var citysAPI = Newtonsoft.Json.JsonConvert.DeserializeObject<FormatRows>(result);
+                if (citysAPI.reason.ToLower() == "成功")
+                {
+                    var carnoType = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NorviTix.Models.Carnotype>>(citysAPI.result.ToString());
+                    return carnoType.Select(n => new CarnotypeViewModel(n)).ToList();
+                }
+                else {
+                    MessagingCenter.Send(this, "error", citysAPI);
+                    return null;
+                }
+            }
+            catch (Exception ex)
+            {
+                return null;
+            }
+            
+        }
+
+    }
+}

@@ -1,0 +1,118 @@
+using Acr.BarCodes;
+using ModernHttpClient;
+using Newtonsoft.Json;
+using System.Windows.Input;
+using Syncfusion.SfGauge.XForms;
+using Toasts.Forms.Plugin.Abstractions;
+using Newtonsoft.Json.Linq;
+using System.Resources;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using System.Net.Http;
+using System;
+using XLabs.Forms.Mvvm;
+namespace NorviTix.ViewModels {
+	public class RegisterViewModel : ViewModel
+	{
+		private string _mask = "-1";   
+		private bool _isLoading = true;
+		public bool isLoading
+		{
+			get { return _isLoading; }
+			set { SetProperty(ref _isLoading, value, "isLoading"); }
+		}
+		public RegisterViewModel()
+		{
+			ChangePWDCommand = new Command(async (nothing) =>
+												{
+													this.isLoading = false;
+													if (this.Verifycode == _mask)
+													{
+
+														var httpClient = new HttpClient(new NativeMessageHandler());
+														httpClient.BaseAddress = new Uri("http://api.example/");
+														var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=updatepasswordbymobil&mobil=" + this.USER_NAME + "&password=" + CommonClass.GetMD5(this.USER_PWD) + "&Mask=" + Verifycode);
+
+														var jsonString = httpResponse.Content.ReadAsStringAsync().Result;
+														MessagingCenter.Send(this, "RegisterMessage", jsonString);
+													}
+													else
+													{
+														MessagingCenter.Send(this, "RegisterMessage", "-4");
+													}
+													this.isLoading = true;
+												});
+			RegisterCommand = new Command(async (nothing) =>
+		   {
+			   this.isLoading = false;
+			   var registrationid = DependencyService.Get<IXFNotifications>().GetRegistrationID();
+			   if (this.Verifycode == _mask)
+			   {
+				   var httpClient = new HttpClient(new NativeMessageHandler());
+				   httpClient.BaseAddress = new Uri("http://api.example/");
+				   var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=Reg&Mobil=" + this.USER_NAME + "&Password=" + CommonClass.GetMD5(this.USER_PWD) + "&Mask=" + this.Verifycode + "&registrationid=" + registrationid+"&Source=G");
+
+				   var jsonString = httpResponse.Content.ReadAsStringAsync().Result;
+				   MessagingCenter.Send(this, "RegisterMessage", jsonString);
+				   int USER_ID = 0;
+				   if (int.TryParse(jsonString, out USER_ID))
+				   {
+					   if (USER_ID > 0)
+					   {
+						   Application.Current.Properties["USER_ID"] = USER_ID;
+					   }
+				   }
+			   }
+			   else
+			   {
+				   MessagingCenter.Send(this, "RegisterMessage", "-4");
+			   }
+			   this.isLoading = true;
+		   });
+			VerifyCommand = new Command(async (nothing) =>
+		   {
+			   if (!string.IsNullOrEmpty(this.USER_NAME))
+			   {
+				   var httpClient = new HttpClient(new NativeMessageHandler());
+				   httpClient.BaseAddress = new Uri("http://api.example/");
+				   var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getmask&mobil=" + this.USER_NAME);
+				   this._mask = httpResponse.Content.ReadAsStringAsync().Result;
+
+			   }
+		   });
+		}
+		public string Verifycode { get; set; }
+		public string Registrationid { get; set; }
+
+		public int USER_ID { get; set; }
+
+		public string USER_NAME { get; set; }
+
+		public string USER_NAME_EN { get; set; }
+
+		public string USER_PWD { get; set; }
+
+		public int? DEPT_ID { get; set; }
+
+		public string DEPT_NAME { get; set; }
+
+		public int? ROLE_ID { get; set; }
+
+		public string ROLE_NAME { get; set; }
+
+		public DateTime CREATE_DATE { get; set; }
+		public string USER_EMAIL { get; set; }
+		public int? companyid
+		{
+			get; set;
+		}
+		public string companyname
+		{
+			get; set;
+		}
+
+		public ICommand RegisterCommand { get; private set; }
+		public ICommand VerifyCommand { get; private set; }
+		public ICommand ChangePWDCommand { get; private set; }
+	}
+}

@@ -50,6 +50,17 @@ namespace NorviTix
             {
                 Detail = new DriverAssert();
             });
+            MessagingCenter.Subscribe<DriverAssert>(this, "Trace", (sender) =>
+            {
+                if (sender == Detail && CommonClass.CheckProperties("tboxid"))
+                    Detail = new TraceDetail() { BindingContext = new XingChengListViewModel((string)Application.Current.Properties["tboxid"]) };
+            });
+            MessagingCenter.Subscribe<MainDetailPage>(this, "Notice", (nothing) =>
+            {
+                var AlertPage = (Page)ViewFactory.CreatePage<AlertPushListViewModel, Page>();
+                NavigationPage.SetHasNavigationBar(AlertPage, false);
+                Detail = new NavigationPage(AlertPage);
+            });
         }
         async void CheckRegInfo()
         {
@@ -97,7 +108,7 @@ namespace NorviTix
         private void ClicktoHisTrace(object sender, EventArgs e)
         {
             IsPresented = false;
-            Detail = new XingChengList { BindingContext = new XingChengListViewModel("1") };
+            Detail = new TraceDetail { BindingContext = new XingChengListViewModel(CommonClass.CheckProperties("tboxid") ? (string)Application.Current.Properties["tboxid"] : null) };
         }
         //安神报警详情
         private void ClicktoSafety(object sender, EventArgs e)

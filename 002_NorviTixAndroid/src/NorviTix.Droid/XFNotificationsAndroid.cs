@@ -1,6 +1,8 @@
 using Android.App;
 using Android.Content;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorviTix.Droid.XFNotificationsAndroid))]
+
 namespace NorviTix.Droid
 {
     /// <summary>

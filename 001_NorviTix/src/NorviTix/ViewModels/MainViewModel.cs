@@ -147,6 +147,7 @@ namespace NorviTix.ViewModels
                                 {
                                 Xamarin.Forms.MessagingCenter.Send(this, "CarPosition");
                                 }
+                                await GetTboxSum();
                                 GetQicheDetail();
                                 //发送推送id
                                 var NotificationID=DependencyService.Get<IXFNotifications>().GetRegistrationID();
@@ -221,7 +222,7 @@ namespace NorviTix.ViewModels
             }
         }
 
-        private async void GetTboxSum()
+        private async Task GetTboxSum()
         {
             try
             {
@@ -239,6 +240,8 @@ namespace NorviTix.ViewModels
             var tboxlist = JsonConvert.DeserializeObject<List<TboxXingchengsum>>(formatrows.rows.ToString());
             var info=tboxlist.FirstOrDefault();
             todaylicheng=info.totallicheng;
+            CommonClass.tboxXingchengsum=info;
+            MessagingCenter.Send(this, "QicheDetail");
             if(int.TryParse(info.totalxingshitime,out int sectime))
             todayxstime=CommonClass.FormatesecTime(sectime);
                 }

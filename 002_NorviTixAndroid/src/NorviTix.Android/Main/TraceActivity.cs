@@ -27,6 +27,8 @@ using Xamarin.Forms.Platform.Android;
 using Newtonsoft.Json;
 using NorviTix.Models;
 
+[assembly: ExportRenderer(typeof(NativeTrace), typeof(NorviTix.Droid.TraceActivity))]
+
 namespace NorviTix.Droid
 {
 	/// <summary>

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using NorviTix.Models;
 using NorviTix.ViewModels;
-using NorviTix.Functions;
 using Newtonsoft.Json;
 
 namespace NorviTix

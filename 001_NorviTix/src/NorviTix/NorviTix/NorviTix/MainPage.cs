@@ -56,9 +56,27 @@ namespace NorviTix
                 Updateornot(arg);
             });
 
+            //驾驶评估页的"轨迹"
+            MessagingCenter.Subscribe<DriverAssert>(this, "Trace", async (sender) =>
+            {
+                if (sender != assertPage)
+                    return;
+                if (CommonClass.CheckProperties("secretflag") && Application.Current.Properties["secretflag"].ToString() == "1")
+                {
+                    await this.Navigation.PopAsync();
+                    popupLayout.IsVisible = true;
+                    return;
+                }
+                var TraceListPage = new TraceDetail() { BindingContext = new ViewModels.XingChengListViewModel(Application.Current.Properties["tboxid"] as string) };
+                NavigationPage.SetHasNavigationBar(TraceListPage, false);
+                await this.Navigation.PushAsync(TraceListPage);
+            });
+
             NeedScantobind();
 
         }
+
+        DriverAssert assertPage;
 
         protected override void OnSizeAllocated(double width, double height)
         { 
@@ -161,6 +179,7 @@ namespace NorviTix
             if (CommonClass.CheckProperties("tboxid"))
             {
                 DriverAssert DriverAssert = new DriverAssert();
+                assertPage = DriverAssert;
                 NavigationPage.SetHasNavigationBar(DriverAssert, false);
                 await this.Navigation.PushAsync(DriverAssert);
             }
@@ -216,7 +235,7 @@ namespace NorviTix
                 }
                 else
                 {
-                    var TraceListPage = new TraceListPage() { BindingContext = new ViewModels.XingChengListViewModel(Application.Current.Properties["tboxid"] as string) };
+                    var TraceListPage = new TraceDetail() { BindingContext = new ViewModels.XingChengListViewModel(Application.Current.Properties["tboxid"] as string) };
                     NavigationPage.SetHasNavigationBar(TraceListPage, false);
                     await this.Navigation.PushAsync(TraceListPage);
                 }
@@ -559,7 +578,7 @@ namespace NorviTix
 
                         Entrypwd.Text = string.Empty;
 
-                        var TraceListPage = new TraceListPage() { BindingContext = new ViewModels.XingChengListViewModel(Application.Current.Properties["tboxid"] as string) };
+                        var TraceListPage = new TraceDetail() { BindingContext = new ViewModels.XingChengListViewModel(Application.Current.Properties["tboxid"] as string) };
 
                         NavigationPage.SetHasNavigationBar(TraceListPage, false);
                         await this.Navigation.PushAsync(TraceListPage);

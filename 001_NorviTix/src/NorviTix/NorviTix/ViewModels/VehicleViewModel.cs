@@ -4,7 +4,6 @@ using XLabs.Forms.Mvvm;
 using NorviTix.Models;
 using Xamarin.Forms;
 using Newtonsoft.Json;
-using NorviTix.Assets;
 
 
 namespace NorviTix.ViewModels

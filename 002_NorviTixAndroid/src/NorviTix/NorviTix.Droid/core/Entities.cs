@@ -12,8 +12,7 @@ using SQLite.Net;
 using SQLite.Net.Platform.XamarinAndroid;
 using XLabs.Caching.SQLite;
 
-using norviTix;
-using norviTix.core;
+[assembly: Dependency(typeof(NorviTix.Droid.DependServiceAndroid))]
 namespace NorviTix.Droid
 {
     //GPS数据格式

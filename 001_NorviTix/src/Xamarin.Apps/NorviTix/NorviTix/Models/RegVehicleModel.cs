@@ -61,4 +61,34 @@ namespace NorviTix.Models
 
         public int userid { get; set; }
     }
+
+    //车辆品牌、车系、款式
+    public class RegVehicleModel
+    {
+        public RegVehicleModel()
+        {
+        }
+
+        public string brandid { get; set; }
+
+        public string brandname { get; set; }
+
+        public string brandnav { get; set; }
+
+        public string seriesid { get; set; }
+
+        public string seriesname { get; set; }
+
+        public string seriesnav { get; set; }
+
+        public string styleid { get; set; }
+
+        public string stylename { get; set; }
+
+        public string qicheid { get; set; }
+
+        public string tboxid { get; set; }
+
+        public string chepaino { get; set; }
+    }
 }

@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace NorviTix
+{
+    public partial class WelcomePage : ContentPage
+    {
+        public WelcomePage()
+        {
+            InitializeComponent();
+            BindingContext = new ViewModels.MainViewModel();
+        }
+    }
+}

@@ -51,7 +51,7 @@ namespace Xamarin.Forms
 
         protected bool Set<T>(T value, [CallerMemberName] string name = null)
         {
-            if (values.TryGetValue(name, out var old) && Equals(old, value)) return false;
+            if (values.TryGetValue(name, out var old) ? Equals(old, value) : value == null) return false;
             values[name] = value;
             OnPropertyChanged(name);
             return true;

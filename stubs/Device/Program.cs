@@ -73,7 +73,7 @@ namespace NorviTix.Device
                 last = now;
                 now = Screen.Dump();
             }
-            Console.WriteLine(now);
+            Console.WriteLine(Screen.Print());
             Console.WriteLine();
         }
     }

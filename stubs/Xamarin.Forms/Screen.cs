@@ -59,6 +59,7 @@ namespace Xamarin.Forms
         public static readonly List<Func<string>> Overlays = new List<Func<string>>();
         public static readonly List<string> Toasts = new List<string>();
         public static string OpenedUri { get; set; }
+        static int toastsPrinted;
         internal static readonly List<PendingAlert> Alerts = new List<PendingAlert>();
 
         public static void Run(Action action) => UiThread.Run(action);
@@ -210,12 +211,23 @@ namespace Xamarin.Forms
                 foreach (var c in page.VisualChildren.ToList()) Print(c, "  ", lines);
             var alert = Alert;
             if (alert != null) lines.Add("Alert: " + alert);
+            foreach (var t in Toasts.Skip(toastsPrinted)) lines.Add("Toast: " + t);
+            if (OpenedUri != null) lines.Add("Opened: " + OpenedUri);
             foreach (var o in Overlays.ToList())
             {
                 var s = o();
                 if (!string.IsNullOrEmpty(s)) lines.Add(s.TrimEnd('\n'));
             }
             return string.Join("\n", lines);
+        });
+
+        // The screen as the phone shows it now: a toast shows for a moment and the browser opens once, so later prints leave them out.
+        public static string Print() => Run(() =>
+        {
+            var s = Dump();
+            toastsPrinted = Toasts.Count;
+            OpenedUri = null;
+            return s;
         });
 
         static string Q(string s) => "\"" + s + "\"";
@@ -287,6 +299,7 @@ namespace Xamarin.Forms
             VisualElement.ResetFocus();
             lock (Alerts) Alerts.Clear();
             Toasts.Clear();
+            toastsPrinted = 0;
             OpenedUri = null;
         });
     }

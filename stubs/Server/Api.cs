@@ -130,8 +130,19 @@ namespace NorviTix.Server
                     {
                         var sc = Find(scores, "tboxid", P("tboxid"));
                         if (sc == null) return "0";
+                        // The figures come from the box's trips; the four scores are the seed's.
                         var r = Str(sc);
-                        r["collectdate"] = DateTime.Today.ToString("yyyy-MM-dd");
+                        var ts = Trips("tboxid", P("tboxid"), "", "").ToList();
+                        double T(string k) => ts.Sum(t => D(t[k]));
+                        double km = T("licheng"), sec = T("xingshitime");
+                        double Per100(double v) => km == 0 ? 0 : v * 100 / km;
+                        r["collectdate"] = DateTime.Today.ToString("yyyy-MM-dd"); r["collectnum"] = ts.Count.ToString();
+                        r["licheng"] = F(km); r["penyou"] = F(T("penyou")); r["youhao100"] = F(Per100(T("penyou")));
+                        r["avgspeed"] = F(sec == 0 ? 0 : km * 3600 / sec);
+                        foreach (var k in new[] { "xingshitime", "rechetime", "daisutime" }) r[k] = T(k).ToString(Inv);
+                        r["reche100"] = Math.Round(Per100(T("rechetime"))).ToString(Inv); r["daisu100"] = Math.Round(Per100(T("daisutime"))).ToString(Inv);
+                        for (int e = 1; e < Events.Length; e++)
+                            if (EventPer100[e] != null) r[EventPer100[e]] = F(Per100(T(Events[e])));
                         return Arr(r);
                     }
 

@@ -42,6 +42,10 @@ namespace NorviTix.Server
         static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         static readonly string[] Events = { null, "jishache", "jijiayou", "jizhuanwan", "chaosualarm", "pinfanbiandao", "pengzhuang" };
         static readonly string[] EventNames = { null, "急刹车", "急加油", "急转弯", "超速", "频繁变道", "碰撞" };
+        // The eventtype a GPS point carries (the app reads 10, 11, 17 and 30; the other two keep the seed's numbers),
+        // and each event's figure per 100 km in a box's scores.
+        static readonly int[] EventCodes = { 0, 10, 11, 17, 30, 5, 6 };
+        static readonly string[] EventPer100 = { null, "jishache100", "jijiayou100", "wandaojiasu100", "chaosu100", "pinfanbiandao100", null };
 
         List<JsonObject> users, boxes, cars, brands, series, styles, trips, scores, pushes, violations;
         List<JsonObject> commands = new List<JsonObject>(), family = new List<JsonObject>(), alarms = new List<JsonObject>();
@@ -85,7 +89,7 @@ namespace NorviTix.Server
             {
                 var a = raw[i].Split(',');
                 int e = a.Length > 2 ? int.Parse(a[2]) : 0;
-                pts.Add(new JsonObject { ["locationx"] = a[0], ["locationy"] = a[1], ["eventtype"] = e });
+                pts.Add(new JsonObject { ["locationx"] = a[0], ["locationy"] = a[1], ["eventtype"] = EventCodes[e] });
                 if (e <= 0) continue;
                 counts[e]++;
                 alarms.Add(new JsonObject

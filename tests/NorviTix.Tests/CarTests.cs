@@ -1,6 +1,8 @@
 // Jobs 8-16: register the car and bind the box, vehicle info, change IMEI, scan and its result, driver
 // assessment, trips, the car's position and latest trip, the security toggle.
 using System;
+using System.Globalization;
+using System.Linq;
 using Syncfusion.SfGauge.XForms;
 using NorviTix.Views;
 using Xamarin.Forms;
@@ -145,19 +147,25 @@ namespace NorviTix.Tests
             Login();
             Menu("驾驶评估");
             On<DriverAssert>();
+            // The figures agree with the box's trip list.
+            var trips = Json("vehicle/GetMobileCarTraceData?tboxid=1")["rows"].AsArray();
+            double Total(string k) => trips.Sum(t => double.Parse((string)t[k], CultureInfo.InvariantCulture));
+            double km = Total("licheng");
             See("lblScore: \"86\"");
-            See("lbl1down: \"1.54\"");
+            See("lbl1down: \"" + Math.Round(Total("jishache") * 100 / km, 2) + "\"");
+            See("lbl5down: \"" + Math.Round(Total("chaosualarm") * 100 / km, 2) + "\"");
             See("lbl6up: \"百公里烂路高速次数\"");
             Assert.True(Screen.WaitFor(() => ((SfCircularGauge)Screen.Find("gauge")).Scales[0].Pointers[0].Value == 86), "gauge");
             Tap("环保驾驶");
             See("lblScore: \"82\"");
-            See("lbl5down: \"43.3\"");
+            See("lbl5down: \"" + Math.Round(km * 3600 / Total("xingshitime"), 2) + "\"");
             Tap("驾驶习惯");
             See("lblScore: \"84\"");
-            See("lbl6down: \"00:16:21\"");
+            See("lbl6down: \"" + CommonClass.FormatestandardsecTime((int)Math.Round(Total("daisutime") * 100 / km)) + "\"");
             Tap("低碳生活");
             See("lblScore: \"79\"");
-            See("lbl2down: \"194.6\"");
+            See("lbl2down: \"" + Math.Round(km, 2) + "\"");
+            See("lbl3down: \"" + Math.Round(Total("penyou"), 2) + "\"");
             See("您的低碳生活得分打败了全国");
         }
 

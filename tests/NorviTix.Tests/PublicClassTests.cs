@@ -201,6 +201,10 @@ namespace NorviTix.Tests
             See("lbldaisu: \"00:10\"");
             See("zoom=12&markers=114.064,22.548|114.064,22.548");
             See("paths=114.06400,22.54800;");
+            See("lblcs: \"1次\"");
+            See("lbljsc: \"2次\"");
+            See("lbljjs: \"1次\"");
+            See("lbljzw: \"1次\"");
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace NorviTix.Tests
         }
     
         [Fact]
-        public void Register_WithTheSmsCodeCreatesTheAccountAndOpensCarRegistration()
+        public void Register_WithTheSmsCodeCreatesTheAccountAndOpensCarRegistrationThatCanBeSkipped()
         {
             Boot();
             Tap("btnRegister");
@@ -43,6 +43,13 @@ namespace NorviTix.Tests
             Answer("注册成功");
             On<RegCarinfo>();
             Assert.Equal("13900139000", (string)Json(Key + "login&mobil=13900139000&password=" + CommonClass.GetMD5("abc123"))[0]["mobil"]);
+            // Without a car the home page still shows the map, and so it does after a restart.
+            Tap("跳过");
+            On<MainSinglePage>();
+            See("MobileCarPosition?qicheid=&");
+            Launch();
+            On<MainSinglePage>();
+            See("MobileCarPosition?qicheid=&");
         }
 
         [Fact]

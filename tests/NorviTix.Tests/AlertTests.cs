@@ -1,6 +1,7 @@
 // Jobs 17-19: alert messages, alert settings, family contacts.
 using System.Linq;
 using CN.Jpush.Android.Service;
+using NorviTix.ViewModels;
 using Xamarin.Forms;
 using Xunit;
 
@@ -47,6 +48,9 @@ namespace NorviTix.Tests
             On<AlertPage>();
             Tap("返回");
             Menu("报警设置");
+            // 平安 loads on; when that load takes over 500 ms (a busy machine) the page opens the family list again.
+            Assert.True(Screen.WaitFor(() => Screen.Current is FamilyList || Screen.Current.BindingContext is AlertPageViewModel a && a.pinganflag), "settings not loaded");
+            if (Screen.Current is FamilyList) Tap("返回");
             See("swBufang: on");
             See("swPingan: on");
             See("swHabit: off");

@@ -36,10 +36,7 @@ namespace NorviTix
 
         public static void SetProperties(string key, object value)
         {
-            if (value == null)
-                Current.Properties.Remove(key);
-            else
-                Current.Properties[key] = value;
+            Current.Properties[key] = value;
             Current.SavePropertiesAsync();
         }
 

@@ -21,6 +21,12 @@ namespace NorviTix.Tests
         public void Login_OpensTheHomePageWithTheCarsDay()
         {
             Boot();
+            Offline();
+            Screen.Type("Username", "13800138001");
+            Screen.Type("Password", "123456");
+            Tap("btnLogin");
+            Answer("登录失败，请稍候再试");
+            Online();
             Login();
             See("lblTodaylicheng: \"37.4\"");
             See("lblTodayxstime: \"01:08\"");
@@ -39,6 +45,10 @@ namespace NorviTix.Tests
             Screen.Type("Password", "abc123");
             Screen.Type("Password2", "abc123");
             Screen.Type("Verifycode", code);
+            Offline();
+            Tap("btnRegister");
+            Answer("注册失败");
+            Online();
             Tap("btnRegister");
             Answer("注册成功");
             On<RegCarinfo>();

@@ -27,6 +27,9 @@ namespace NorviTix.Tests
             Tap("您的爱车粤B20001在设防状态下检测到异常震动");
             Tap("删除");
             See("listPush: 9 items");
+            Tap("全部");
+            Tap("布防报警");
+            See("listPush: 9 items");
             Assert.Equal(11, (int)Json(Key + "userpushmessageget&userid=1&messagetype=1")["total"]);
         }
 
@@ -47,10 +50,11 @@ namespace NorviTix.Tests
             Tap("返回");
             On<AlertPage>();
             Tap("返回");
+            // 平安 loads on, however slow the answer: the page stays, as the user has not turned it on.
+            Network();
+            Lag = 1000;
             Menu("报警设置");
-            // 平安 loads on; when that load takes over 500 ms (a busy machine) the page opens the family list again.
-            Assert.True(Screen.WaitFor(() => Screen.Current is FamilyList || Screen.Current.BindingContext is AlertPageViewModel a && a.pinganflag), "settings not loaded");
-            if (Screen.Current is FamilyList) Tap("返回");
+            Assert.True(Screen.WaitFor(() => Screen.Current.BindingContext is AlertPageViewModel a && a.pinganflag), "settings not loaded");
             See("swBufang: on");
             See("swPingan: on");
             See("swHabit: off");
@@ -62,6 +66,9 @@ namespace NorviTix.Tests
             Boot();
             Login();
             Menu("报警设置");
+            Tap("家人联系人");
+            On<FamilyList>();
+            Tap("返回");
             Tap("家人联系人");
             On<FamilyList>();
             Tap("添加");

@@ -10,7 +10,11 @@ using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
 using NorviTix.Server;
 using NorviTix.ViewModels;
 using Xamarin.Forms;
@@ -25,18 +29,23 @@ namespace NorviTix.Tests
         public const string Key = "v1.ashx?key=norvitix-openapi&method=";
         static readonly StringWriter console = new StringWriter();
         static DateTime lastTap;
-        WebApplication server;
+        WebApplication server, network;
         protected string Url, Data;
+        // The network between the app and the server once Network() is called: requests wait while it is not Passing
+        // and for Lag ms, and get Reply instead of the server's answer when that is set.
+        protected static readonly ManualResetEventSlim Passing = new ManualResetEventSlim(true);
+        protected static int Lag;
+        protected static string Reply;
 
         static AppTest() => Console.SetOut(TextWriter.Synchronized(console));
 
         protected void Boot(Action<JsonObject> editSeed = null)
         {
             Dispose();
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            Passing.Set();
+            Lag = 0;
+            Reply = null;
+            int port = FreePort();
             server = FleetServer.Start(port, editSeed);
             Url = "http://127.0.0.1:" + port + "/";
             Data = Directory.CreateTempSubdirectory("norvitix-").FullName;
@@ -44,6 +53,37 @@ namespace NorviTix.Tests
             Environment.SetEnvironmentVariable("NORVITIX_DATA", Data);
             Launch();
         }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        protected void Network()
+        {
+            var builder = WebApplication.CreateSlimBuilder();
+            builder.Logging.ClearProviders();
+            string proxy = "http://127.0.0.1:" + FreePort() + "/", url = Url;
+            builder.WebHost.UseUrls(proxy);
+            network = builder.Build();
+            network.Run(async ctx =>
+            {
+                await Task.Run(() => Passing.Wait());
+                await Task.Delay(Lag);
+                await ctx.Response.WriteAsync(Reply ?? await new HttpClient().GetStringAsync(url + ctx.Request.Path.Value.TrimStart('/') + ctx.Request.QueryString));
+            });
+            network.StartAsync().Wait();
+            Environment.SetEnvironmentVariable("NORVITIX_SERVER", proxy);
+        }
+
+        // The phone loses its connection: the app's requests fail until Online().
+        protected static void Offline() => Environment.SetEnvironmentVariable("NORVITIX_SERVER", "http://127.0.0.1:" + FreePort() + "/");
+
+        protected void Online() => Environment.SetEnvironmentVariable("NORVITIX_SERVER", Url);
 
         // Starts the app afresh on the same server and data folder, as the launcher does.
         protected static void Launch()
@@ -127,6 +167,12 @@ namespace NorviTix.Tests
                 if (DateTime.Now > end) Assert.Fail(what);
         }
 
+        // Waits until the view model of the page shown has stopped loading.
+        protected static void Loaded<T>(Func<T, bool> isLoading)
+        {
+            if (!Screen.WaitFor(() => Screen.Current.BindingContext is T vm && !isLoading(vm))) Assert.Fail(typeof(T).Name + " still loading");
+        }
+
         protected static void Toast(string text)
         {
             if (!Screen.WaitFor(() => Screen.Toasts.Any(t => t.Contains(text)))) Assert.Fail("no toast \"" + text + "\": " + string.Join("; ", Screen.Run(() => Screen.Toasts.ToList())));
@@ -160,6 +206,9 @@ namespace NorviTix.Tests
 
         public void Dispose()
         {
+            Passing.Set();
+            network?.StopAsync().Wait();
+            network = null;
             server?.StopAsync().Wait();
             try { if (Data != null) Directory.Delete(Data, true); } catch (IOException) { }
         }

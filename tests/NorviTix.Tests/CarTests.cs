@@ -26,6 +26,15 @@ namespace NorviTix.Tests
             On<SelectRegVehicle>();
             Screen.Type("searchBar", "D");
             Gone("丰田");
+            // Searching with nothing entered lists every brand; a search that cannot reach the server lists none.
+            Screen.Type("searchBar", null);
+            See("丰田");
+            Offline();
+            Screen.Type("searchBar", "D");
+            Toast("无法连接服务器");
+            Gone("大众");
+            Online();
+            Screen.Type("searchBar", "D");
             Tap("大众");
             Tap("帕萨特");
             Tap("2016款 330TSI DSG御尊版");
@@ -103,6 +112,12 @@ namespace NorviTix.Tests
             Login();
             Menu("汽车扫描");
             On<ScanPage>();
+            Network();
+            Reply = "<html>503 Service Unavailable</html>";
+            Tap("btnScan");
+            Answer("扫描失败，请稍候再试");
+            See("btnScan: \"开始扫描\"");
+            Reply = null;
             Tap("btnScan");
             See("btnScan: \"正在扫描\"");
             On<DetectResult>(20000);
@@ -183,6 +198,14 @@ namespace NorviTix.Tests
             Tap("前一天");
             See("lblkm: \"36.9\"");
             See("listXingCheng: 2 items");
+            // A day of last year shows that day, and a day that cannot be loaded shows no figures.
+            Screen.Pick("datePicker", today.AddYears(-1).ToString("yyyy-MM-dd"));
+            See("listXingCheng: 0 items");
+            See("lblkm: \"0\"");
+            Offline();
+            Tap("后一天");
+            See("lblkm: \"/\"");
+            Online();
             var day = today.AddDays(-2).ToString("yyyy-MM-dd");
             Screen.Pick("datePicker", day);
             See("lblkm: \"62.5\"");

@@ -22,11 +22,13 @@ namespace NorviTix.Tests
         [Fact]
         public void SuperUser_SearchesAndSwitchesToATestCar()
         {
-            Boot();
+            // User 4 has 粤B20004, which has no box.
+            Boot(s => { AddUser4(s); s["users"][3]["qicheid"] = 4; s["cars"][3]["tboxid"] = 0; });
             Login("13800138003", "admin888");
             See("lblTodaylicheng: \"11.2\"");
             Tap("lblTitle");
             See("13800138001");
+            See("车牌:粤B20004 未绑定");
             Screen.Type("searchBar", "粤B20002");
             Gone("13800138001");
             Tap("13800138002");
@@ -69,17 +71,18 @@ namespace NorviTix.Tests
         public void TripMap_DrawsTheTripOnTheBaiduMap()
         {
             Boot();
-            Login();
-            var start = (string)Json("vehicle/GetMobileCarTraceData?isspec=1&tboxid=1&lastupdate=1")["rows"][0]["starttime"];
+            Login("13800138002");
+            var day = System.DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd");
             Menu("行车轨迹");
-            Tap(start);
+            Screen.Pick("datePicker", day);
+            Tap(day + "T10:00:00");
             Tap("详情");
             On<ActionsDetail>();
             Tap("地图");
             On<NativeTrace>();
-            See("polyline of 11 points 22.54,113.947 .. 22.548,114.064");
-            See("marker at 22.548,114.064");
-            See("text \"粤B20001\" at 22.548,114.064");
+            See("polyline of 9 points 22.532,113.936 .. 22.54,113.947");
+            See("marker at 22.54,113.947");
+            See("text \"粤B20002\" at 22.54,113.947");
         }
     }
 }

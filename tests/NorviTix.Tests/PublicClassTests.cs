@@ -144,6 +144,8 @@ namespace NorviTix.Tests
             Boot();
             var page = Screen.Run(() => new CreatePage());
             Show(() => page);
+            Tap("Create");
+            Assert.Null(Screen.Run(() => ((StackLayout)page.Content).Children.OfType<Image>().Single().Source));
             Screen.Type("Bar Code", " 861000000000011 ");
             Tap("Create");
             var source = Screen.Run(() => ((StackLayout)page.Content).Children.OfType<Image>().Single().Source as StreamImageSource);
@@ -216,6 +218,9 @@ namespace NorviTix.Tests
             Screen.Run(() => { vm.keyValues = "粤B20002"; vm.SearchBarCommand.Execute(null); });
             Assert.True(Screen.WaitFor(() => vm.DangerDriveList.Count == 1), "alarms of 粤B20002: " + vm.DangerDriveList.Count);
             Assert.Equal("急加油", vm.DangerDriveList[0].alarmname);
+            Offline();
+            Screen.Run(() => vm.SearchBarCommand.Execute(null));
+            Assert.True(Screen.WaitFor(() => vm.DangerDriveList == null), "alarms of a failed search: " + vm.DangerDriveList?.Count);
         }
 
         [Fact]

@@ -143,15 +143,37 @@ namespace NorviTix.Tests
             Menu("汽车扫描");
             Tap("历史扫描");
             See("listScan: 10 items");
+            // A page that cannot be loaded is asked for again.
+            Offline();
+            Tap("btnMore");
+            Loaded<ScanListViewModel>(v => v.isLoading);
+            See("btnMore");
+            Online();
             Tap("btnMore");
             See("listScan: 12 items");
             Gone("btnMore");
             Tap("返回");
             Menu("报警消息");
+            Tap("驾驶习惯");
+            See("- 驾驶习惯");
             Tap("布防报警");
             Gone("- 驾驶习惯");
             See("listPush: 10 items");
+            Offline();
             Tap("btnMore");
+            Loaded<AlertPushListViewModel>(v => v.isLoading);
+            See("btnMore");
+            Online();
+            // The next page of 布防报警 comes after the user has gone to 驾驶习惯: it stays with 布防报警.
+            Network();
+            Passing.Reset();
+            Tap("btnMore");
+            Tap("驾驶习惯");
+            Passing.Set();
+            Loaded<AlertPushListViewModel>(v => v.isLoading);
+            See("listPush: 10 items");
+            Gone("- 布防报警");
+            Tap("布防报警");
             See("listPush: 12 items");
             See("btnMore");
             Tap("btnMore");

@@ -106,7 +106,7 @@ namespace NorviTix
                 if(CommonClass.CheckProperties("qicheid"))
                 {
 
-                               HttpClient client = new HttpClient(new NativeMessageHandler());
+                               using HttpClient client = new HttpClient(new NativeMessageHandler());
                                client.BaseAddress = new Uri("https://cloud.carservice.example/vehicle/");
 
                                var id = (string)Application.Current.Properties["qicheid"];
@@ -139,6 +139,7 @@ namespace NorviTix
             }
             catch (Exception)
             {
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
         }
 
@@ -192,7 +193,9 @@ namespace NorviTix
             }
             catch (Exception)
             {
-
+                imagesaomiao.Source = "home_suomao26x26.png";
+                lblsaomiao.TextColor = Color.Black;
+                await DisplayAlert("消息", "没办法获取二维码的值，请手动输入IMEI码", "OK");
             }
        
         }
@@ -257,7 +260,7 @@ namespace NorviTix
                 if (imei.Text.Length == 15)
                 {
 
-                    HttpClient client = new HttpClient(new NativeMessageHandler());
+                    using HttpClient client = new HttpClient(new NativeMessageHandler());
                     client.BaseAddress = new Uri("https://open.carservice.example/");
                
                     var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=Gettboxbyimei&imei=" + imei.Text);
@@ -311,8 +314,7 @@ namespace NorviTix
             }
             catch (Exception)
             {
-
-
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
 
 
@@ -359,6 +361,8 @@ namespace NorviTix
                 btnPost.BackgroundColor = Color.FromHex("#0060ad");
 
                 btnPost.IsEnabled = true;
+
+                ChangetoLight(Chepai, EventArgs.Empty);//必填项有空的仍不能提交
             }
 
             else

@@ -26,9 +26,10 @@ namespace NorviTix
         {
             try
             {
-                HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler() { });
+                using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler() { });
                 httpClient.BaseAddress = new Uri(@"http://open.example");
-                HttpResponseMessage stringResult = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=tboxscorebytboxid&tboxid=" + (string)Application.Current.Properties["tboxid"]);
+                using HttpResponseMessage stringResult = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=tboxscorebytboxid&tboxid=" + (string)Application.Current.Properties["tboxid"]);
+                stringResult.EnsureSuccessStatusCode();
                 string getResult = stringResult.Content.ReadAsStringAsync().Result;
                 if (getResult != "0")
                 {
@@ -40,6 +41,7 @@ namespace NorviTix
             }
             catch
             {
+                await DisplayAlert("消息", "无法连接服务器，请稍候再试", "OK");
             }
         }
         async Task<bool> SetScore(string type)

@@ -20,7 +20,7 @@ namespace NorviTix.ViewModels
                 isLoading = false;
                 try
                 {
-                    var _http = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using var _http = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     _http.BaseAddress = new Uri("http://open.vehicleservice.example/");
                     var strJson = await _http.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=login&mobil=" + USER_NAME + "&password=" + CommonClass.GetMD5(USER_PWD) + "&Source=G");
                     string jsonstr = strJson.Content.ReadAsStringAsync().Result;
@@ -51,7 +51,8 @@ namespace NorviTix.ViewModels
                 }
                 catch (Exception ex)
                 {
-                  
+                    MessagingCenter.Send(this, "Alert", "登录失败，请稍候再试");
+                    isLoading = true;
                 }
             });
 

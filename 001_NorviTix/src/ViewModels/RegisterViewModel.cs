@@ -26,46 +26,60 @@ namespace NorviTix.ViewModels {
 			ChangePWDCommand = new Command(async (nothing) =>
 												{
 													this.isLoading = false;
-													if (this.Verifycode == _mask)
+													try
 													{
+														if (this.Verifycode == _mask)
+														{
 
-														var httpClient = new HttpClient(new NativeMessageHandler());
-														httpClient.BaseAddress = new Uri("http://api.example/");
-														var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=updatepasswordbymobil&mobil=" + this.USER_NAME + "&password=" + CommonClass.GetMD5(this.USER_PWD) + "&Mask=" + Verifycode);
+															using var httpClient = new HttpClient(new NativeMessageHandler());
+															httpClient.BaseAddress = new Uri("http://api.example/");
+															var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=updatepasswordbymobil&mobil=" + this.USER_NAME + "&password=" + CommonClass.GetMD5(this.USER_PWD) + "&Mask=" + Verifycode);
 
-														var jsonString = httpResponse.Content.ReadAsStringAsync().Result;
-														MessagingCenter.Send(this, "RegisterMessage", jsonString);
+															var jsonString = httpResponse.Content.ReadAsStringAsync().Result;
+															MessagingCenter.Send(this, "RegisterMessage", jsonString);
+														}
+														else
+														{
+															MessagingCenter.Send(this, "RegisterMessage", "-4");
+														}
 													}
-													else
+													catch (Exception)
 													{
-														MessagingCenter.Send(this, "RegisterMessage", "-4");
+														MessagingCenter.Send(this, "RegisterMessage", "0");
 													}
 													this.isLoading = true;
 												});
 			RegisterCommand = new Command(async (nothing) =>
 		   {
 			   this.isLoading = false;
-			   var registrationid = DependencyService.Get<IXFNotifications>().GetRegistrationID();
-			   if (this.Verifycode == _mask)
+			   try
 			   {
-				   var httpClient = new HttpClient(new NativeMessageHandler());
-				   httpClient.BaseAddress = new Uri("http://api.example/");
-				   var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=Reg&Mobil=" + this.USER_NAME + "&Password=" + CommonClass.GetMD5(this.USER_PWD) + "&Mask=" + this.Verifycode + "&registrationid=" + registrationid+"&Source=G");
-
-				   var jsonString = httpResponse.Content.ReadAsStringAsync().Result;
-				   MessagingCenter.Send(this, "RegisterMessage", jsonString);
-				   int USER_ID = 0;
-				   if (int.TryParse(jsonString, out USER_ID))
+				   var registrationid = DependencyService.Get<IXFNotifications>().GetRegistrationID();
+				   if (this.Verifycode == _mask)
 				   {
-					   if (USER_ID > 0)
+					   using var httpClient = new HttpClient(new NativeMessageHandler());
+					   httpClient.BaseAddress = new Uri("http://api.example/");
+					   var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=Reg&Mobil=" + this.USER_NAME + "&Password=" + CommonClass.GetMD5(this.USER_PWD) + "&Mask=" + this.Verifycode + "&registrationid=" + registrationid+"&Source=G");
+
+					   var jsonString = httpResponse.Content.ReadAsStringAsync().Result;
+					   MessagingCenter.Send(this, "RegisterMessage", jsonString);
+					   int USER_ID = 0;
+					   if (int.TryParse(jsonString, out USER_ID))
 					   {
-						   Application.Current.Properties["USER_ID"] = USER_ID;
+						   if (USER_ID > 0)
+						   {
+							   Application.Current.Properties["USER_ID"] = USER_ID;
+						   }
 					   }
 				   }
+				   else
+				   {
+					   MessagingCenter.Send(this, "RegisterMessage", "-4");
+				   }
 			   }
-			   else
+			   catch (Exception)
 			   {
-				   MessagingCenter.Send(this, "RegisterMessage", "-4");
+				   MessagingCenter.Send(this, "RegisterMessage", "0");
 			   }
 			   this.isLoading = true;
 		   });
@@ -73,10 +87,17 @@ namespace NorviTix.ViewModels {
 		   {
 			   if (!string.IsNullOrEmpty(this.USER_NAME))
 			   {
-				   var httpClient = new HttpClient(new NativeMessageHandler());
-				   httpClient.BaseAddress = new Uri("http://api.example/");
-				   var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getmask&mobil=" + this.USER_NAME);
-				   this._mask = httpResponse.Content.ReadAsStringAsync().Result;
+				   try
+				   {
+					   using var httpClient = new HttpClient(new NativeMessageHandler());
+					   httpClient.BaseAddress = new Uri("http://api.example/");
+					   var httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getmask&mobil=" + this.USER_NAME);
+					   this._mask = httpResponse.Content.ReadAsStringAsync().Result;
+				   }
+				   catch (Exception)
+				   {
+					   App.ShowToast(ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
+				   }
 
 			   }
 		   });

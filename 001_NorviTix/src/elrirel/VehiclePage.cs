@@ -151,6 +151,7 @@ namespace NorviTix
                 }
             }catch(Exception)
             {
+                await DisplayAlert("消息", "更新失败", "OK");
                 }
         }
     }

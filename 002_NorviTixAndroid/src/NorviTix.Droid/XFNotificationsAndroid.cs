@@ -26,7 +26,7 @@ namespace NorviTix.Droid
                                    .Builder(Application.Context)                                   
                                    .SetContentTitle(title)
                                    .SetContentText(description)
-                                   .SetSmallIcon(Resource.Drawable.iconyun)
+                                   .SetSmallIcon(iconID != 0 ? iconID : Resource.Drawable.iconyun)
                                    .SetAutoCancel(true);
 
             var notification = builder.Build();

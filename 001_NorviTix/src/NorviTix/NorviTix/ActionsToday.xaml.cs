@@ -144,7 +144,7 @@ namespace NorviTix
                 }
             }
 
-            for (int i = listgps.Count() - 1; i > 0; i--)
+            for (int i = listgps.Count() - 1; i >= 0; i--)
             {
                 if (!string.IsNullOrEmpty(listgps[i].locationx) && !string.IsNullOrEmpty(listgps[i].locationy) && double.TryParse(listgps[i].locationx, out baiduxEnd) && double.TryParse(listgps[i].locationy, out baiduyEnd))
                 {
@@ -224,10 +224,6 @@ namespace NorviTix
                         {
                             xsuby = Math.Abs(testy - baiduy);
                             xxy = testy;
-                        }
-                        if (!string.IsNullOrEmpty(listgps[i10].locationx) && !string.IsNullOrEmpty(listgps[i10].locationy))
-                        {
-                            locationall += listgps[i10].locationx + "," + listgps[i10].locationy + ";";
                         }
                         if (!string.IsNullOrEmpty(listgps[i10].locationx) && !string.IsNullOrEmpty(listgps[i10].locationy))
                         {

@@ -76,7 +76,7 @@ namespace NorviTix.ViewModels
                  isShowsuper=!isShowsuper;
                         if(isShowsuper)
                         {
-                            var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                            using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                             client.BaseAddress = new Uri("http://cloud.carservice.example/vehicle/");
                             var response = await client.GetAsync("switchtestcar");
                             var content = response.Content.ReadAsStringAsync().Result;
@@ -90,6 +90,8 @@ namespace NorviTix.ViewModels
             }
             catch (Exception ex)
             {
+                isShowsuper = false;
+                App.ShowToast(ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
         }
 
@@ -101,7 +103,7 @@ namespace NorviTix.ViewModels
                
             if (CommonClass.CheckProperties("USER_ID"))
                 { 
-            var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+            using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
             client.BaseAddress = new Uri("http://open.carservice.example/");
             var userid = (int)Application.Current.Properties["USER_ID"];
             var response = await client.GetAsync(String.Format("v1.ashx?key={0}&method=getguserinfo&userid={1}", CommonClass.openApikey, Application.Current.Properties["USER_ID"]));
@@ -140,6 +142,7 @@ namespace NorviTix.ViewModels
                                 App.SetProperties("mobil", null);
                             else
                                 App.SetProperties("mobil", info.mobil);
+                            App.SetProperties("chepaino", info.chepaino);
                             
                             await Application.Current.SavePropertiesAsync();
                             
@@ -179,6 +182,7 @@ namespace NorviTix.ViewModels
             }
             catch (Exception ex)
             {
+                App.ShowToast(ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
         }
         private async void GetQicheDetail()
@@ -187,7 +191,7 @@ namespace NorviTix.ViewModels
             {
                 if(CommonClass.CheckProperties("tboxid"))
                 { 
-            var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+            using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
             client.BaseAddress = new Uri("http://cloud.carservice.example/vehicle/");
             var tboxid=(string)Application.Current.Properties["tboxid"];
             var response = await client.GetAsync("Gettboxinfo?isspec=1&id="+tboxid);
@@ -210,7 +214,7 @@ namespace NorviTix.ViewModels
             {
                 if(CommonClass.CheckProperties("USER_ID"))
                 { 
-            var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+            using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
             client.BaseAddress = new Uri("http://open.carservice.example/");
             var response = await client.GetAsync(String.Format("v1.ashx?key={0}&method=updategpushid&userid={1}&registrationid={2}", CommonClass.openApikey, (int)Application.Current.Properties["USER_ID"],regid));
             var content = response.Content.ReadAsStringAsync().Result;
@@ -231,7 +235,7 @@ namespace NorviTix.ViewModels
                     var todaydate=DateTime.Now;
                     var lastdate=todaydate.AddDays(-1);
                     var nexttodaydate=lastdate.AddDays(1);
-            var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+            using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
             client.BaseAddress = new Uri("http://cloud.carservice.example/vehicle/");
             var tboxid=(string)Application.Current.Properties["qicheid"];
             var response = await client.GetAsync("GetTboxXingchengsumData?isspec=1&qicheid="+tboxid+"&starttime="+lastdate.Year+"-"+lastdate.Month+"-"+lastdate.Day+"&endtime="+nexttodaydate.Year+"-"+nexttodaydate.Month+"-"+nexttodaydate.Day);

@@ -26,7 +26,7 @@ namespace NorviTix.ViewModels
      async Task<List<CarnotypeViewModel>> GetData() {
             try
             {
-                HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("http://apis.haoservice.com/weizhang/hpzl");
                 String result = (await httpClient.GetAsync("?key=YOUR_API_KEY")).Content.ReadAsStringAsync().Result;
                 var citysAPI = Newtonsoft.Json.JsonConvert.DeserializeObject<FormatRows>(result);
@@ -42,6 +42,7 @@ namespace NorviTix.ViewModels
             }
             catch (Exception ex)
             {
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
                 return null;
             }
             

@@ -67,7 +67,7 @@ namespace NorviTix.ViewModels
             try
             {
                 var hphm = (abbr + chepaino).ToUpper();
-                HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("http://apis.haoservice.com/weizhang/query");
                 var response = await httpClient.GetAsync("?key=YOUR_API_KEY&city=" + city.city_code + "&hphm=" + Uri.EscapeDataString(hphm)
                     + "&hpzl=" + hpzl + "&engineno=" + engineno + "&classno=" + classno);

@@ -98,7 +98,7 @@ namespace NorviTix
                 btnScan.IsEnabled = false;
                 if (CommonClass.CheckProperties("tboxid"))
                 {
-                    HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("https://open.carapi.example/");
                     var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=sendcommand&tboxid=" + Application.Current.Properties["tboxid"] + "&commandtype=50&subtype=0");
 
@@ -117,11 +117,16 @@ namespace NorviTix
                             await DisplayAlert("消息", "OBD当前不在线，无法检测", "OK");
                         }
                     }
+                    else
+                    {
+                        await DisplayAlert("消息", "扫描失败，请稍候再试", "OK");
+                        ResetStatus();
+                    }
 
                 }
                 else
                 {
-                    HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("https://open.carapi.example/");
                     var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=sendcommand&tboxid=0&commandtype=100&subtype=0&Userid=" + Application.Current.Properties["USER_ID"]);
 
@@ -139,6 +144,11 @@ namespace NorviTix
                             btnScan.IsEnabled = true;
                             await DisplayAlert("消息", "OBD当前不在线，无法检测", "OK");
                         }
+                    }
+                    else
+                    {
+                        await DisplayAlert("消息", "扫描失败，请稍候再试", "OK");
+                        ResetStatus();
                     }
                 }
             }
@@ -158,7 +168,7 @@ namespace NorviTix
             {
                 if (CommonClass.CheckProperties("USER_ID"))
                 {
-                    HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("https://open.carapi.example/");
                     var _userid = (int)Application.Current.Properties["USER_ID"];
                     var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getguserinfo&userid=" + Application.Current.Properties["USER_ID"]);
@@ -223,7 +233,7 @@ namespace NorviTix
                     GetTboxid();
                 }
 
-                HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("https://open.carapi.example/");
                 var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getcommandresult&controlid=" + Taskid);
                 HttpResponseMessage response = await getTask;

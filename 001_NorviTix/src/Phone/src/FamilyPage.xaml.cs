@@ -17,7 +17,7 @@ namespace NorviTix
 
             if (string.IsNullOrEmpty(item.kinid))
             {
-                LabeDelete = new Label() { WidthRequest=40 };
+                LabeDelete.IsVisible = false;
             }
             family = item;
             nickname.Text = item.nickname;
@@ -54,7 +54,7 @@ namespace NorviTix
                 try
                 {
 
-                    var client = new HttpClient(new NativeMessageHandler());
+                    using var client = new HttpClient(new NativeMessageHandler());
                     client.BaseAddress = new Uri("http://open.service.example/");
                     var resultCode = string.Empty;
 
@@ -67,7 +67,7 @@ namespace NorviTix
                         resultCode = "&method=pinganfamilyu&kinid=" + family.kinid;
                     }
 
-                    var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + resultCode + "&userid=" + Application.Current.Properties["USER_ID"] + "&nickname=" + nickname.Text
+                    var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + resultCode + "&userid=" + Application.Current.Properties["USER_ID"] + "&nickname=" + Uri.EscapeDataString(nickname.Text ?? string.Empty)
                         + "&mobil1=" + mobil1.Text + "&mobil2=" + mobil2.Text);
                     string jsonStr = response.Content.ReadAsStringAsync().Result;
                     if (jsonStr == "1")
@@ -83,6 +83,7 @@ namespace NorviTix
                 }
                 catch (Exception ex)
                 {
+                    await DisplayAlert("消息", "保存失败", "OK");
                 }
                 btnSave.IsEnabled = true;
 
@@ -96,7 +97,7 @@ namespace NorviTix
             {
                 try
                 {
-                    var client = new HttpClient(new NativeMessageHandler());
+                    using var client = new HttpClient(new NativeMessageHandler());
                     client.BaseAddress = new Uri("http://open.service.example/");
 
                     if (!string.IsNullOrEmpty(family.kinid))
@@ -119,6 +120,7 @@ namespace NorviTix
                 }
                 catch (Exception ex)
                 {
+                    await DisplayAlert("消息", "删除失败", "OK");
                 }
             }
         }

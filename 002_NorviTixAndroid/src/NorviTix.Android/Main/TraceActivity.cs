@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using System.Net;
 
 using Android.App;
@@ -95,6 +96,7 @@ namespace NorviTix.Droid
             }
             catch (System.Exception)
             {
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
         }
 
@@ -103,9 +105,10 @@ namespace NorviTix.Droid
         {
             try
             {
-                var points = data.Select(item =>
+                var points = data.Where(item => double.TryParse(item.locationy, NumberStyles.Float, CultureInfo.InvariantCulture, out _)
+                    && double.TryParse(item.locationx, NumberStyles.Float, CultureInfo.InvariantCulture, out _)).Select(item =>
                 {
-                    return new LatLng(double.Parse(item.locationy), double.Parse(item.locationx));
+                    return new LatLng(double.Parse(item.locationy, CultureInfo.InvariantCulture), double.Parse(item.locationx, CultureInfo.InvariantCulture));
                 }).ToList();
 
 
@@ -135,7 +138,7 @@ namespace NorviTix.Droid
 						.InvokeBgColor (Android.Graphics.Color.ParseColor ("#AAFFFF00").ToArgb())
 						.InvokeFontSize(30)
 						.InvokeFontColor ( Android.Graphics.Color.ParseColor ("#FFFF00FF").ToArgb())
-						.InvokeText ("粤B20001")
+						.InvokeText (CommonClass.CheckProperties("chepaino") ? Xamarin.Forms.Application.Current.Properties["chepaino"].ToString() : string.Empty)
 						.InvokeZIndex(10)
 						.InvokePosition(points[points.Count-1]));
                 }

@@ -9,10 +9,20 @@ namespace NorviTix
 		public MyCount()
 		{
 			InitializeComponent();
+		}
+		//只在显示时订阅，离开后不再提示
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
 			MessagingCenter.Subscribe<MyCountViewModel,string>(this, "Alert",(sender,arg)=>
 			{
 				 DisplayAlert("消息",arg,"OK");
 			});
+		}
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			MessagingCenter.Unsubscribe<MyCountViewModel,string>(this, "Alert");
 		}
 		public TapLockVars TapLockVars { get; set; }
 		async void TaptoBack(object sender, EventArgs e)

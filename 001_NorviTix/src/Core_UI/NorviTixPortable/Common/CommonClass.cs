@@ -96,7 +96,7 @@ namespace NorviTix
         {
             try
             {
-                var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 client.BaseAddress = new Uri("http://api.example/");
                 var response = await client.GetAsync("v1.ashx?key=" + openApikey + "&method=getautoupdate&appid=norvitix.droid");
                 var content = await response.Content.ReadAsStringAsync();

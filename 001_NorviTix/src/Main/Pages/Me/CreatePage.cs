@@ -21,6 +21,8 @@ namespace NorviTix
 
             button.Clicked += (sender, e) =>
             {
+                if (string.IsNullOrWhiteSpace(txtBarcode.Text))
+                    return;
                 imgCode.Source = ImageSource.FromStream(() =>
                     BarCodes.Instance.Create(new BarCodeCreateConfiguration
                     {

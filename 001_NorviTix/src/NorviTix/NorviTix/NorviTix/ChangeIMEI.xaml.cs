@@ -27,7 +27,7 @@ namespace NorviTix
                         bool isConfirm = await DisplayAlert("警告", "重新绑定可能导致你之前的行车数据无法看到，是否继续？", "是", "否");
                         if (isConfirm)
                         {
-                            HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                            using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                             httpClient.BaseAddress = new Uri("http://open.dalnetia.cn/");
                             string qicheid = "";
                             if(CommonClass.CheckProperties("qicheid"))

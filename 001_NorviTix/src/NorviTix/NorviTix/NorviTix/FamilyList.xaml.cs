@@ -11,10 +11,20 @@ namespace NorviTix
         public FamilyList()
         {
             InitializeComponent();
+        }
+        //只在显示时订阅，离开后不再响应
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             MessagingCenter.Subscribe<FamilyViewModel>(this, "Detail", (sender) =>
             {
                 Navigation.PushModalAsync(new FamilyPage(sender));
             });
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<FamilyViewModel>(this, "Detail");
         }
         public TapLockVars TapLockVars { get; set; }
         async void TaptoBack(object sener, EventArgs e)

@@ -336,6 +336,9 @@ namespace NorviTix
                 
                 MessagingCenter.Unsubscribe<ViewModels.MainViewModel, string>(this, "AutoUpdate");
                 MessagingCenter.Unsubscribe<ViewModels.MainViewModel>(this, "superuser");
+                MessagingCenter.Unsubscribe<ViewModels.MainViewModel>(this, "CarPosition");
+                MessagingCenter.Unsubscribe<NorviTix.ViewModels.SuperuserViewModel>(this, "updatemain");
+                MessagingCenter.Unsubscribe<DriverAssert>(this, "Trace");
 
                 var LoginPage = (Page)ViewFactory.CreatePage<ViewModels.LoginViewModel, Page>();
                 NavigationPage.SetHasNavigationBar(LoginPage, false);
@@ -456,7 +459,7 @@ namespace NorviTix
                 try
                 {
 
-                    var client = new HttpClient(new NativeMessageHandler())
+                    using var client = new HttpClient(new NativeMessageHandler())
                     {
                         BaseAddress = new Uri("http://cloud.fleet-service.example/vehicle/")
                     };
@@ -475,21 +478,21 @@ namespace NorviTix
 
                         resultobject = JsonConvert.DeserializeObject<List<NorviTix.Models.XingCheng>>(result.rows.ToString());
 
-                        if (resultobject != null)
+                        if (resultobject != null && resultobject.Any())
                         {
                                 App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Info, "消息提醒", "正在为您描绘最近一次的轨迹行程，请稍候！");
 
                                 webView.Source = "http://cloud.fleet-service.example/vehicle/MobileCarTrace?xingchengid=" + resultobject.FirstOrDefault().xingchengid;
 
+                                btnGet.Text = "位置";
                         }
 
                     }
                 }
                 catch (Exception)
                 {
-
+                    App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
                 }
-                    btnGet.Text = "位置";
 
 
             }
@@ -550,7 +553,7 @@ namespace NorviTix
                 try
                 {
 
-                    var client = new HttpClient(new NativeMessageHandler())
+                    using var client = new HttpClient(new NativeMessageHandler())
                     {
                         BaseAddress = new Uri("http://open.fleet-service.example/")
                     };
@@ -591,6 +594,7 @@ namespace NorviTix
                 catch (Exception)
                 {
                     popupLayout.IsVisible = false;
+                    await DisplayAlert("消息", "无法连接服务器，请稍候再试", "OK");
                 }
 
             }

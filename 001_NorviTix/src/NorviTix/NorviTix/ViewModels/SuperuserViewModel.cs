@@ -14,7 +14,7 @@ namespace NorviTix.ViewModels
             imei = item.imei;
             chepaino = item.chepaino;
             qicheid = item.qicheid;
-            tboxid = item.qicheid;
+            tboxid = item.tboxid;
             string isbind = string.Empty;
             if (tboxid == "0")
             {
@@ -44,6 +44,7 @@ namespace NorviTix.ViewModels
                 {
                     App.SetProperties("qicheid", item.qicheid);
                 }
+                App.SetProperties("chepaino", item.chepaino);
                 CommonClass.superuserid = item.USER_ID;
                 MessagingCenter.Send<SuperuserViewModel>(this, "updatemain");
             });

@@ -79,7 +79,7 @@ namespace NorviTix.ViewModels
             {
                 if (CommonClass.CheckProperties("qicheid"))
                 {
-                    var client = new System.Net.Http.HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using var client = new System.Net.Http.HttpClient(new ModernHttpClient.NativeMessageHandler());
                     client.BaseAddress = new Uri("http://cloud.fleet-service.example/vehicle/");
                     var qicheid = (string)Application.Current.Properties["qicheid"];
                     var response = await client.GetAsync(
@@ -95,6 +95,7 @@ namespace NorviTix.ViewModels
             }
             catch (Exception e)
             {
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
                 return new Qiche();
             }
         }

@@ -27,7 +27,7 @@ namespace NorviTix.ViewModels
             {
                 if (sender.BindingContext == this)
                 {
-                    Firstload(DateTime.Parse(DateTime.Now.Year + "-" + arg.Replace("月", "-").Replace("日", string.Empty)));
+                    Firstload(sender.GetCurrentDate());
                 }
             });
         }
@@ -48,7 +48,7 @@ namespace NorviTix.ViewModels
             {
                 isLoading = true;
                 var end = day.AddDays(1);
-                var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 client.BaseAddress = new Uri("http://cloud.fleet-service.example/vehicle/");
                 var response = await client.GetAsync("GetMobileCarTraceData?isspec=1&tboxid=" + tboxid
                     + "&starttime=" + day.Year + "-" + day.Month + "-" + day.Day + "&endtime=" + end.Year + "-" + end.Month + "-" + end.Day);
@@ -59,6 +59,7 @@ namespace NorviTix.ViewModels
             }
             catch (Exception)
             {
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
                 return new List<XingChengViewModel>();
             }
             finally
@@ -103,7 +104,7 @@ namespace NorviTix.ViewModels
         {
             try
             {
-                var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 client.BaseAddress = new Uri("http://api.example/Vehicle/");
                 var response = await client.GetAsync("GetMobileGpsXingcheng?isspec=1&xingchengid=" + xingchengid);
                 var content = await response.Content.ReadAsStringAsync();

@@ -12,6 +12,8 @@ namespace NorviTix
     public partial class TraceDetail : ContentPage,ITapLock
     {
         int isAddMaker = 0;
+        int year = DateTime.Now.Year;//lblDate 只显示月日，年份记在这里
+        int sumcount = 0;
         public ViewModels.XingChengViewModel xitem;
 
         public TraceDetail()
@@ -23,6 +25,12 @@ namespace NorviTix
             }
             lblDate.Text = DateTime.Now.Month + "月" + DateTime.Now.Day + "日";
             GetTboxSum(lblDate.Text);
+        }
+
+        //只在显示时订阅，离开后不再响应
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             MessagingCenter.Subscribe<ViewModels.XingChengViewModel>(this, "WebView", (sender) => {
                 webView.Source = "http://telematics.example/vehicle/MobileCarTrace?xingchengid=" + sender.xingchengid + "&isaddmaker=" + isAddMaker;
                 lblkm.Text = sender.licheng;
@@ -41,6 +49,12 @@ namespace NorviTix
             });
         }
 
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<ViewModels.XingChengViewModel>(this, "WebView");
+        }
+
         public TapLockVars TapLockVars { get; set; }
 
         private void Init(string id)
@@ -51,6 +65,7 @@ namespace NorviTix
         private void TaptoPre(object sender, EventArgs e)
         {
             var currentTime = GetCurrentDate().AddDays(-1);
+            year = currentTime.Year;
             lblDate.Text = currentTime.Month + "月" + currentTime.Day + "日";
             GetTboxSum(lblDate.Text);
             MessagingCenter.Send<TraceDetail, string>(this, "SwitchDate", lblDate.Text);
@@ -59,6 +74,7 @@ namespace NorviTix
         private void TaptoFor(object sender, EventArgs e)
         {
             var currentTime = GetCurrentDate().AddDays(1);
+            year = currentTime.Year;
             lblDate.Text = currentTime.Month + "月" + currentTime.Day + "日";
             GetTboxSum(lblDate.Text);
             MessagingCenter.Send<TraceDetail, string>(this, "SwitchDate", lblDate.Text);
@@ -73,15 +89,16 @@ namespace NorviTix
         private void SelecttoHide(object sender, EventArgs e)
         {
             dateLayout.IsVisible = false;
+            year = datePicker.Date.Year;
             lblDate.Text = datePicker.Date.Month + "月" + datePicker.Date.Day + "日";
             GetTboxSum(lblDate.Text);
             MessagingCenter.Send<TraceDetail, string>(this, "SwitchDate", lblDate.Text);
         }
 
-        private DateTime GetCurrentDate()
+        internal DateTime GetCurrentDate()
         {
             string currentDate = lblDate.Text.Replace("月", "-").Replace("日", string.Empty);
-            currentDate = DateTime.Now.Year +"-"+ currentDate;
+            currentDate = year +"-"+ currentDate;
             return DateTime.Parse(currentDate);
         }
 
@@ -109,20 +126,22 @@ namespace NorviTix
 
         private async void GetTboxSum(string date)
         {
+            var count = ++sumcount;
             try
             {
                 xitem = null;
                 if (CommonClass.CheckProperties("qicheid"))
                 {
                     date = date.Replace("月", "-").Replace("日", string.Empty);
-                    var year = DateTime.Now.Year;
                     var begin = DateTime.Parse(year + "-" + date);
                     var end = begin.AddDays(1);
-                    HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     Client.BaseAddress = new Uri("http://telematics.example/vehicle/");
                     //接口调用
                     var qicheid = App.Current.Properties["qicheid"];
                     var response = await Client.GetAsync("GetTboxXingchengsumData?isspec=1&qicheid=" + qicheid + "&starttime=" + begin.Year + "-" + begin.Month + "-" + begin.Day + "&endtime=" + end.Year + "-" + end.Month + "-" + end.Day);
+                    if (count != sumcount)//已切换到别的日期
+                        return;
                     var response_body = response.Content.ReadAsStringAsync().Result;
                     var deserialized = JsonConvert.DeserializeObject<FormatRows>(response_body);
                     //转化
@@ -152,6 +171,8 @@ namespace NorviTix
             }
             catch (Exception)
             {
+                if (count == sumcount)
+                    lblkm.Text = lbltime.Text = lbltotal.Text = lblaverage.Text = "/";
             }
             
         }

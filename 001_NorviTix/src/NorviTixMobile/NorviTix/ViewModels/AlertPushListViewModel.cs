@@ -29,11 +29,9 @@ namespace NorviTix.ViewModels
                                                if (Jpusharray[index] == null) //不存在
                                                {
                                                    Jpusharray[index] = await GetData(1);
-                                                   if (Jpusharray[index] == null || Jpusharray[index].Count < 10)
-                                                   {
-                                                       boolmorearray[index] = false;
-                                                   }
+                                                   boolmorearray[index] = Jpusharray[index] != null && Jpusharray[index].Count >= 10;
                                                }
+                                               if (globalmessagetype != value) return;//已切换到别的标签
                                                JpushList = Jpusharray[index];
                                                isLoadmore = boolmorearray[index];
                                            }
@@ -54,11 +52,18 @@ namespace NorviTix.ViewModels
                                                        {
                                                            //动态加载并组合到一起
                                                            Jpusharray[index] = Jpusharray[index].Concat(tmpList).ToList();
-                                                           JpushList = JpushList.Concat(tmpList).ToList();
+                                                           if (globalmessagetype == index.ToString())
+                                                               JpushList = JpushList.Concat(tmpList).ToList();
+                                                       }
+                                                       else if (tmpList == null)//加载失败，下次再加载这一页
+                                                       {
+                                                           pagearray[index]--;
                                                        }
                                                        else//无数据说明已经加载完。
                                                        {
-                                                           isLoadmore = boolmorearray[index] = false;
+                                                           boolmorearray[index] = false;
+                                                           if (globalmessagetype == index.ToString())
+                                                               isLoadmore = false;
                                                        }
                                                    }
                                                });
@@ -115,7 +120,7 @@ namespace NorviTix.ViewModels
             {
                 cts = new CancellationTokenSource();
                 isLoading = true;
-                HttpClient httpClient = new HttpClient(new NativeMessageHandler());
+                using HttpClient httpClient = new HttpClient(new NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("http://pushapi.example/");
                 string superuserid = "0";
                 if (CommonClass.superuserid != 0)
@@ -137,13 +142,14 @@ namespace NorviTix.ViewModels
                 }
                 else
                 {
-                    tmplist = null;
+                    tmplist = new List<jpushmessage>();
                 }
             }
             catch (Exception)
             {
                 isLoading = false;
                 tmplist = null;
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
             return tmplist;
         }
@@ -153,10 +159,12 @@ namespace NorviTix.ViewModels
             List<jpushmessage> mhelpList = new List<jpushmessage>();
             try
             {
-                HttpClient httpClient = new HttpClient(new NativeMessageHandler());
+                using HttpClient httpClient = new HttpClient(new NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("http://pushapi.example/");
                 HttpResponseMessage httpResponse = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=DeleteUserPushMessage&pushid=" + id);
                 string results = httpResponse.Content.ReadAsStringAsync().Result;
+                if (results != "1")
+                    return;
                 foreach (var tmp in JpushList)
                 {
                     if (tmp.pushid != id)
@@ -165,6 +173,12 @@ namespace NorviTix.ViewModels
                     }
                 }
                 JpushList = mhelpList;
+                //各标签缓存的列表也删去这一条
+                for (int i = 0; i < Jpusharray.Length; i++)
+                {
+                    if (Jpusharray[i] != null)
+                        Jpusharray[i] = Jpusharray[i].Where(n => n.pushid != id).ToList();
+                }
             }
             catch (Exception)
             {

@@ -48,7 +48,7 @@ namespace NorviTix.ViewModels
         {
             try
             {
-                var client = new HttpClient(new NativeMessageHandler());
+                using var client = new HttpClient(new NativeMessageHandler());
                 client.BaseAddress = new Uri("http://open.service.example/");
 
                 var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getpinganfamily&userid=" + Application.Current.Properties["USER_ID"]);
@@ -67,7 +67,7 @@ namespace NorviTix.ViewModels
             }
             catch (Exception ex)
             {
-
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
             return null;
         }

@@ -64,6 +64,10 @@ namespace NorviTix.ViewModels
                     isLoadmore = false;
                 }
             }
+            else if (tmpList == null)//加载失败，下次再加载这一页
+            {
+                globalpage--;
+            }
             else
             {
                 isLoadmore = false;
@@ -76,7 +80,7 @@ namespace NorviTix.ViewModels
             {
                 isLoading = true;
                 cts = new CancellationTokenSource();
-                HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("http://open.dalnetia.cn/");
                 var response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=GetCommandHistory&tboxid=" + Application.Current.Properties["tboxid"] + "&Pagesize=10&Page=" + page);
                 isLoading = false;
@@ -89,11 +93,13 @@ namespace NorviTix.ViewModels
                 }
                 else
                 {
-                    return null;
+                    return new List<ScanViewModel>();
                 }
             }
             catch (Exception e)
             {
+                isLoading = false;
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
                 return null;
             }
         }

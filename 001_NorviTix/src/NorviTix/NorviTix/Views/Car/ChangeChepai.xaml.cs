@@ -24,6 +24,7 @@ namespace NorviTix
 			{
 
                 MessagingCenter.Send<ChangeChepai, string>(this, "ChepaiChange", this.Chepai.Text);
+                MessagingCenter.Unsubscribe<VehiclePage, string>(this, "Chepai");
                 await Navigation.PopModalAsync();
             }
 			catch (Exception er)

@@ -19,7 +19,7 @@ namespace NorviTix
 			{
 			if (CommonClass.CheckProperties("USER_ID"))
 			    {
-				    var client = new System.Net.Http.HttpClient(new ModernHttpClient.NativeMessageHandler());
+				    using var client = new System.Net.Http.HttpClient(new ModernHttpClient.NativeMessageHandler());
 				    client.BaseAddress = new Uri("http://open.fleet-service.example/");
 				    var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey +
 				                                         "&method=Updatepassword&v=2&userid=" +
@@ -48,7 +48,7 @@ namespace NorviTix
 			}
 			catch (Exception er)
 			{
-
+				await DisplayAlert("消息", "无法连接服务器，请稍候再试", "OK");
 			}
 			this.btnSave.IsEnabled = true;
 			

@@ -84,7 +84,7 @@ namespace NorviTix.ViewModels
                 //登记汽车信息
                 try
                 {
-                    HttpClient client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using HttpClient client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     client.BaseAddress = new Uri("http://vehicle-api.example/");
                     HttpResponseMessage response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey +
                         "&method=Gbind&v=3" +
@@ -102,7 +102,7 @@ namespace NorviTix.ViewModels
                 }
                 catch (Exception)
                 {
-
+                    MessagingCenter.Send<RegCarinfoViewModel, string>(this, "RegCarinfo", "-1");//参数类型或者网络异常
                 }
             }
             catch (Exception)

@@ -76,6 +76,7 @@ namespace NorviTix.ViewModels
 
             SearchBarCommand = new Command(async (nothing) =>
             {
+                if (keyValues == null) keyValues = string.Empty;//未输入时搜索全部
                 List<RegVehicleViewModel> data = await GetData(level);
                 List<RegVehicleViewModel> Items = new List<RegVehicleViewModel>();
 
@@ -159,7 +160,7 @@ namespace NorviTix.ViewModels
         {
             try
             {
-                HttpClient client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 client.BaseAddress = new Uri("http://vehicle-api.example/");
 
                 string route = String.Empty;
@@ -187,7 +188,8 @@ namespace NorviTix.ViewModels
             }
             catch (Exception)
             {
-                return null;
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
+                return new List<RegVehicleViewModel>();
             }
         }
         #endregion 方法

@@ -16,17 +16,18 @@ namespace NorviTix.ViewModels
         public AlertPageViewModel()
         {
             isfamilycanadd = false;
-            Firstload();
+            loading = Firstload();
             Setfamilycanadd();
         }
 
         public ICommand ChangeSetting { get; private set; }
  
         private bool isfamilycanadd;
+        private Task loading;
         private async void Setfamilycanadd()
         {
-            //带来家人和宠物
-            await Task.Delay(500);
+            //带来家人和宠物：设置加载完后，打开平安才跳转
+            await loading;
             this.isfamilycanadd = true;
 
         }
@@ -42,7 +43,7 @@ namespace NorviTix.ViewModels
             try
             {
                 
-                var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new System.Uri("https://open.api.example/");
               
                 var response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=pushsetting&userid=" + (int)App.Current.Properties["USER_ID"] + "&type=" + switchValue + "&value=" + (value == true ? 1 : 0) + "");
@@ -53,7 +54,8 @@ namespace NorviTix.ViewModels
                 }
             }
             catch (Exception ex)
-            {                
+            {
+                App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
         }
         public bool isLoading
@@ -108,7 +110,7 @@ namespace NorviTix.ViewModels
         /// <summary>
         /// 页面加载
         /// </summary>
-        private async void Firstload()
+        private async Task Firstload()
         {
             this.isLoading = true;
 
@@ -152,7 +154,7 @@ namespace NorviTix.ViewModels
                 if (CommonClass.CheckProperties("USER_ID"))
                 {                 
                     
-                    var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    using var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     httpClient.BaseAddress = new System.Uri("https://open.api.example/");
                 
                     var response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getpushsetting&userid=" + (int)App.Current.Properties["USER_ID"] + "");

@@ -32,7 +32,7 @@ namespace NorviTix.ViewModels
                 try
                 {
                     isLoading = true;
-                    HttpClient httpClient1 = new HttpClient(new NativeMessageHandler());
+                    using HttpClient httpClient1 = new HttpClient(new NativeMessageHandler());
                     httpClient1.BaseAddress = new Uri("http://open.example/");
                     string result1 = (await httpClient1.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=login&mobil=" + this.USER_NAME + "&password=" + CommonClass.GetMD5(this.USER_PWD) + "&Source=G")).Content.ReadAsStringAsync().Result;
                     this.isneedDisplay = false;
@@ -45,7 +45,7 @@ namespace NorviTix.ViewModels
                     {
                         this.secretflag = privatevalue;
                     }
-                    HttpClient httpClient2 = new HttpClient(new NativeMessageHandler());
+                    using HttpClient httpClient2 = new HttpClient(new NativeMessageHandler());
                     httpClient2.BaseAddress = new Uri("http://open.example/");
                     string flag = string.Empty;
                     if (secretflag)
@@ -80,6 +80,8 @@ namespace NorviTix.ViewModels
                 {
                     // Debug
                     System.Diagnostics.Debug.WriteLine("GetAsync Ex= " + ex.Message);
+                    MessagingCenter.Send<MyCountViewModel, string>(this, "Alert", "隐私设置修改失败");
+                    this.isneedDisplay = true;
                     isLoading = false;
                     this.isDisplay = false;
                     return;
@@ -131,7 +133,11 @@ namespace NorviTix.ViewModels
                 }
                 await Task.Delay(100);
                 this.isneedDisplay = true;
-            }                    
+            }
+            else
+            {
+                MessagingCenter.Send<MyCountViewModel, string>(this, "Alert", "无法连接服务器，请稍候再试");
+            }
         }
         private async Task<user_info> GetData()
         {
@@ -139,7 +145,7 @@ namespace NorviTix.ViewModels
             {
                 if (CommonClass.CheckProperties("USER_ID"))
                 {
-                    HttpClient httpClient = new HttpClient(new NativeMessageHandler());
+                    using HttpClient httpClient = new HttpClient(new NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("http://cloud.example/manage/");
                     int StationId = (int)Xamarin.Forms.Application.Current.Properties["USER_ID"];
                     HttpResponseMessage result = null;

@@ -42,7 +42,6 @@ namespace NorviTix.Tests
         protected void Boot(Action<JsonObject> editSeed = null)
         {
             Dispose();
-            Passing.Set();
             Lag = 0;
             Reply = null;
             int port = FreePort();

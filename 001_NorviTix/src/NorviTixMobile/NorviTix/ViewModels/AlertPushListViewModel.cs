@@ -53,7 +53,7 @@ namespace NorviTix.ViewModels
                                                            //动态加载并组合到一起
                                                            Jpusharray[index] = Jpusharray[index].Concat(tmpList).ToList();
                                                            if (globalmessagetype == index.ToString())
-                                                               JpushList = JpushList.Concat(tmpList).ToList();
+                                                               JpushList = Jpusharray[index];
                                                        }
                                                        else if (tmpList == null)//加载失败，下次再加载这一页
                                                        {

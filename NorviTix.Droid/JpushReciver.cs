@@ -62,7 +62,7 @@ namespace NorviTix.Droid
             }
             else if (CN.Jpush.Android.Api.JPushInterface.ActionNotificationReceived.Equals(intent.Action))
             {
-                int notifactionId = bundle.GetInt(CN.Jpush.Android.Api.JPushInterface.ExtraNotificationId);
+                int notificationId = bundle.GetInt(CN.Jpush.Android.Api.JPushInterface.ExtraNotificationId);
 
 
             }

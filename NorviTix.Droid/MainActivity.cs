@@ -67,9 +67,9 @@ namespace NorviTix.Droid
 
 
             //可选。默认通知栏样式
-            CN.Jpush.Android.Api.BasicPushNotificationBuilder bas = new CN.Jpush.Android.Api.BasicPushNotificationBuilder(this.ApplicationContext);
-            bas.StatusBarDrawable = Resource.Drawable.icon40x40;
-            CN.Jpush.Android.Api.JPushInterface.SetDefaultPushNotificationBuilder(bas);
+            CN.Jpush.Android.Api.BasicPushNotificationBuilder builder = new CN.Jpush.Android.Api.BasicPushNotificationBuilder(this.ApplicationContext);
+            builder.StatusBarDrawable = Resource.Drawable.icon40x40;
+            CN.Jpush.Android.Api.JPushInterface.SetDefaultPushNotificationBuilder(builder);
 
 
         }

@@ -40,10 +40,10 @@ namespace NorviTix.Droid
     {
 		private Android.Views.View view;
 		//定义Marker坐标点
-		private static readonly LatLng GEO_SHENGZHENG = new LatLng (22.56,114.064);
+		private static readonly LatLng GEO_SHENZHEN = new LatLng (22.56,114.064);
 
 		//使用内置图标
-		private readonly BitmapDescriptor bdon = BitmapDescriptorFactory.FromResource (Resource.Drawable.green_car);
+		private readonly BitmapDescriptor carIcon = BitmapDescriptorFactory.FromResource (Resource.Drawable.green_car);
 
 
 		private BaiduMap mBaiduMap;
@@ -55,19 +55,16 @@ namespace NorviTix.Droid
 
             var page = e.NewElement as NativeTrace;
             var activity = this.Context as Activity;
-            Android.Views.View view = activity.LayoutInflater.Inflate(Resource.Layout.BaiduTrace, this, false);
-            this.view = view;
+            view = activity.LayoutInflater.Inflate(Resource.Layout.BaiduTrace, this, false);
             AddView(view);
 
 
             mMapView = FindViewById<MapView>(Resource.Id.bmapView);
             mBaiduMap = mMapView.Map;
-            MapStatusUpdate msu = MapStatusUpdateFactory.NewLatLng (GEO_SHENGZHENG);
-            mBaiduMap.SetMapStatus(msu);
+            mBaiduMap.SetMapStatus(MapStatusUpdateFactory.NewLatLng (GEO_SHENZHEN));
 
             WebClient mClient = new WebClient();
-            System.Uri url = new Uri("https://api.example/Vehicle/GetMobileGpsXingcheng?isspec=1&xingchengid=" + page.xingchengid);
-            mClient.DownloadDataAsync(url);
+            mClient.DownloadDataAsync(new Uri("https://api.example/Vehicle/GetMobileGpsXingcheng?isspec=1&xingchengid=" + page.xingchengid));
             mClient.DownloadDataCompleted += mClient_DownloadDataCompleted;
 
         }
@@ -115,11 +112,9 @@ namespace NorviTix.Droid
                 if (points.Count > 0)
                 {
                     //调整地图视野范围
-                    var mm = MapStatusUpdateFactory.NewLatLng(points[0]);
-                    mBaiduMap.SetMapStatus(mm);
+                    mBaiduMap.SetMapStatus(MapStatusUpdateFactory.NewLatLng(points[0]));
 
-                    MapStatusUpdate u5 = MapStatusUpdateFactory.ZoomTo(14.5f);
-                    mBaiduMap.SetMapStatus(u5);
+                    mBaiduMap.SetMapStatus(MapStatusUpdateFactory.ZoomTo(14.5f));
 
 
                     //添加折线图
@@ -130,7 +125,7 @@ namespace NorviTix.Droid
 					//增加一个图标
 					mBaiduMap.AddOverlay (new MarkerOptions ()
 						.InvokePosition(points[points.Count-1])
-						.InvokeIcon (bdon)
+						.InvokeIcon (carIcon)
 						.InvokeZIndex (9));
 
 
@@ -177,7 +172,7 @@ namespace NorviTix.Droid
 			{
 				LatLng llNew = new LatLng(ll.Latitude + 0.005, ll.Longitude + 0.005);
 				marker.Position = llNew;
-				iOnMarkerClickListenerImpl.overlayDemo.mBaiduMap.HideInfoWindow();
+				iOnMarkerClickListenerImpl.activity.mBaiduMap.HideInfoWindow();
 			}
 		}
 		private class IOnInfoWindowClickListenerImplB : Java.Lang.Object, InfoWindow.IOnInfoWindowClickListener
@@ -192,7 +187,7 @@ namespace NorviTix.Droid
 			}
 			public void OnInfoWindowClick()
 			{
-				iOnMarkerClickListenerImpl.overlayDemo.mBaiduMap.HideInfoWindow();
+				iOnMarkerClickListenerImpl.activity.mBaiduMap.HideInfoWindow();
 			}
 		}
 		private class IOnInfoWindowClickListenerImplC : Java.Lang.Object, InfoWindow.IOnInfoWindowClickListener
@@ -209,18 +204,18 @@ namespace NorviTix.Droid
 			{
 				marker.Remove();
 
-				iOnMarkerClickListenerImpl.overlayDemo.mBaiduMap.HideInfoWindow();
+				iOnMarkerClickListenerImpl.activity.mBaiduMap.HideInfoWindow();
 			}
 		}
 
 		//自定义的点击事件
 		private class IOnMarkerClickListenerImpl : Java.Lang.Object, BaiduMap.IOnMarkerClickListener
 		{
-			public readonly TraceActivity overlayDemo;
+			public readonly TraceActivity activity;
 
-			public IOnMarkerClickListenerImpl(TraceActivity overlayDemo)
+			public IOnMarkerClickListenerImpl(TraceActivity activity)
 			{
-				this.overlayDemo = overlayDemo;
+				this.activity = activity;
 			}
 			public bool OnMarkerClick(Marker marker)
 			{

@@ -67,7 +67,7 @@ namespace NorviTix
             }
 
 
-            int cs = 0, jsc = 0, jjs = 0, jjc = 0;
+            int cs = 0, jsc = 0, jjs = 0, jzw = 0;
             foreach (var item in listgps)
             {
                 if (item.eventtype == 30)
@@ -84,7 +84,7 @@ namespace NorviTix
                 }
                 if (item.eventtype == 17)
                 {
-                    lbljzw.Text = (++jjc) + "次";
+                    lbljzw.Text = (++jzw) + "次";
                 }
             }
         }
@@ -93,9 +93,9 @@ namespace NorviTix
         /// <summary>
         /// 实现单击隐藏
         /// </summary>
-        /// <param name="sener"></param>
+        /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void TaptoHide(object sener, EventArgs e)
+        private void TaptoHide(object sender, EventArgs e)
         {
             if (this.AcquireTapLock())
             {
@@ -124,7 +124,7 @@ namespace NorviTix
         private void GetBaiduImage(double width)
         {
             double picwidth = width * 2;
-            int picheigth = 540;
+            int picheight = 540;
             //默认截图中心点（深圳）
             double baiduxCenter = 114.04390127896;
             double baiduyCenter = 22.565897185222;
@@ -157,40 +157,40 @@ namespace NorviTix
             baiduyCenter = (baiduy + baiduyEnd) / 2;
             //放大率  
             double xlevel = 13;
-            double taltalmi;
-            if (double.TryParse(totallicheng, out taltalmi))
+            double totalmile;
+            if (double.TryParse(totallicheng, out totalmile))
             {
-                if (taltalmi <= 2)
+                if (totalmile <= 2)
                 {
                     xlevel = 16;
                 }
 
-                else if (taltalmi > 2 && taltalmi <= 4.5)
+                else if (totalmile > 2 && totalmile <= 4.5)
                 {
                     xlevel = 15;
                 }
-                else if (taltalmi > 4.5 && taltalmi <= 20)
+                else if (totalmile > 4.5 && totalmile <= 20)
                 {
                     xlevel = 14;
                 }
-                else if (taltalmi > 20 && taltalmi <= 30)
+                else if (totalmile > 20 && totalmile <= 30)
                 {
                     xlevel = 13;
                 }
 
-                else if (taltalmi > 30 && taltalmi <= 60)
+                else if (totalmile > 30 && totalmile <= 60)
                 {
                     xlevel = 12;
                 }
-                else if (taltalmi > 60 && taltalmi <= 100)
+                else if (totalmile > 60 && totalmile <= 100)
                 {
                     xlevel = 11;
                 }
-                else if (taltalmi > 100 && taltalmi <= 200)
+                else if (totalmile > 100 && totalmile <= 200)
                 {
                     xlevel = 9.5;
                 }
-                else if (taltalmi > 200 && taltalmi <= 400)
+                else if (totalmile > 200 && totalmile <= 400)
                 {
                     xlevel = 8.5;
                 }
@@ -200,66 +200,64 @@ namespace NorviTix
                 }
             }
             //设置抽Gps点的点 给百度静态地图画轨迹提供数量少的几个Gps点
-            int c10 = 1;
+            int step = 1;
             if (listgps.Count() > 100)
             {
-                c10 = int.Parse((listgps.Count() / 50).ToString());
+                step = listgps.Count() / 50;
             }
-            double xxx = 0, xxy = 0, xsubx = 0, xsuby = 0;
+            double farx = 0, fary = 0, maxsubx = 0, maxsuby = 0;
             string locationall = string.Empty;
             //确定百度 截图中点的位置
-            for (int i10 = 0; i10 < listgps.Count(); i10++)
+            for (int i = 0; i < listgps.Count(); i++)
             {
                 double testx, testy;
-                if (i10 % c10 == 0)
+                if (i % step == 0)
                 {
-                    if (!string.IsNullOrEmpty(listgps[i10].locationx) && !string.IsNullOrEmpty(listgps[i10].locationy) && listgps[i10].locationx != "0" && listgps[i10].locationy != "0")
+                    if (!string.IsNullOrEmpty(listgps[i].locationx) && !string.IsNullOrEmpty(listgps[i].locationy) && listgps[i].locationx != "0" && listgps[i].locationy != "0")
                     {
-                        if (double.TryParse(listgps[i10].locationx, out testx) && Math.Abs(testx - baidux) - xsubx > 0)
+                        if (double.TryParse(listgps[i].locationx, out testx) && Math.Abs(testx - baidux) - maxsubx > 0)
                         {
-                            xsubx = Math.Abs(testx - baidux);
-                            xxx = testx;
+                            maxsubx = Math.Abs(testx - baidux);
+                            farx = testx;
                         }
-                        if (double.TryParse(listgps[i10].locationy, out testy) && Math.Abs(testy - baiduy) - xsuby > 0)
+                        if (double.TryParse(listgps[i].locationy, out testy) && Math.Abs(testy - baiduy) - maxsuby > 0)
                         {
-                            xsuby = Math.Abs(testy - baiduy);
-                            xxy = testy;
+                            maxsuby = Math.Abs(testy - baiduy);
+                            fary = testy;
                         }
-                        if (!string.IsNullOrEmpty(listgps[i10].locationx) && !string.IsNullOrEmpty(listgps[i10].locationy))
+                        if (!string.IsNullOrEmpty(listgps[i].locationx) && !string.IsNullOrEmpty(listgps[i].locationy))
                         {
-                            locationall += listgps[i10].locationx + "," + listgps[i10].locationy + ";";
+                            locationall += listgps[i].locationx + "," + listgps[i].locationy + ";";
                         }
 
                     }
                 }
-                if (i10 == listgps.Count() - 1 && !string.IsNullOrEmpty(listgps[i10].locationx) && !string.IsNullOrEmpty(listgps[i10].locationy))
+                if (i == listgps.Count() - 1 && !string.IsNullOrEmpty(listgps[i].locationx) && !string.IsNullOrEmpty(listgps[i].locationy))
                 {
-                    locationall += listgps[i10].locationx + "," + listgps[i10].locationy + ";";
+                    locationall += listgps[i].locationx + "," + listgps[i].locationy + ";";
                 }
             }
-            if (xxx != 0)
+            if (farx != 0)
             {
-                baiduxCenter = (baidux + xxx) / 2;
+                baiduxCenter = (baidux + farx) / 2;
             }
-            if (xxy != 0)
+            if (fary != 0)
             {
-                baiduyCenter = (baiduy + xxy) / 2;
+                baiduyCenter = (baiduy + fary) / 2;
             }
 
-            string baidourl = "http://api.map.baidu.com/staticimage?center=" + baiduxCenter + "," + baiduyCenter + "&width=" + picwidth + "&height=" + picheigth + "&zoom=" + xlevel + "&markers=" + baidux + "," + baiduy + "|" + baiduxEnd + "," + baiduyEnd + "&markerStyles=l,A,0x008000|l,B,0xff0000&paths=" + locationall;
+            string baidourl = "http://api.map.baidu.com/staticimage?center=" + baiduxCenter + "," + baiduyCenter + "&width=" + picwidth + "&height=" + picheight + "&zoom=" + xlevel + "&markers=" + baidux + "," + baiduy + "|" + baiduxEnd + "," + baiduyEnd + "&markerStyles=l,A,0x008000|l,B,0xff0000&paths=" + locationall;
             if (baidourl.LastIndexOf(';') > -1)
             {
                 baidourl = baidourl.Substring(0, baidourl.Length - 1);
             }
             baidourl = baidourl + "&pathStyles=0xff0000,5,1";
 
-            var uriImageSource = new UriImageSource
+            imgToday.Source = new UriImageSource
             {
                 CachingEnabled = true,
                 Uri = new Uri(baidourl)
             };
-
-            imgToday.Source = uriImageSource;
         }
     }
 }

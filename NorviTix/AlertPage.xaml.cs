@@ -13,7 +13,7 @@ namespace NorviTix
 
 
 		public TapLockVars TapLockVars { get; set; }
-		async void TaptoBack(object sener, EventArgs e)
+		async void TaptoBack(object sender, EventArgs e)
 		{
 			if (this.AcquireTapLock())
 				await Navigation.PopAsync();
@@ -21,7 +21,7 @@ namespace NorviTix
 		async void TaptoAdd(object sender, EventArgs e)
 		{
 			var rootPage = new FamilyList();
-			rootPage.BindingContext = new FamilyListViewModel(); ;
+			rootPage.BindingContext = new FamilyListViewModel();
 			NavigationPage.SetHasNavigationBar(rootPage, false);
 			 
 			await Navigation.PushAsync(rootPage);

@@ -16,7 +16,7 @@ namespace NorviTix
        
         public CalendarPage()
         {
-            var calendarView = new CalendarView
+            _calendar = new CalendarView
             {
                 // this sets the min and max dates the user can select, plus this sets
                 // our displayed range
@@ -38,7 +38,6 @@ namespace NorviTix
                 MonthTitleFont = Font.OfSize("Open 24 Display St", NamedSize.Medium),
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
             };
-            _calendar = calendarView;
            
             InitializeComponent();
         }

@@ -11,7 +11,7 @@ namespace NorviTix
 		{
 			InitializeComponent ();
             MessagingCenter.Subscribe<VehiclePage,string>(this, "Chepai",
-                (serder, args) =>
+                (sender, args) =>
                 {
                     Chepai.Text = args;
                 });

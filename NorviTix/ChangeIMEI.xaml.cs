@@ -9,7 +9,7 @@ namespace NorviTix
         public ChangeIMEI()
         {
             InitializeComponent();
-            MessagingCenter.Subscribe<VehiclePage, string>(this, "IMEI", (serder, args) =>
+            MessagingCenter.Subscribe<VehiclePage, string>(this, "IMEI", (sender, args) =>
             {
                 IMEI.Text = args;
             });
@@ -38,12 +38,12 @@ namespace NorviTix
                             {
                                 qicheid = "0";
                             }
-                            var _response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=Rebind&Userid=" + Application.Current.Properties["USER_ID"] + "&Qicheid=" + qicheid + "&IMEI=" + IMEI.Text);
-                            var _status = _response.Content.ReadAsStringAsync().Result;
-                            int _int = 0;
-                            if (int.TryParse(_status, out _int))
+                            var response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=Rebind&Userid=" + Application.Current.Properties["USER_ID"] + "&Qicheid=" + qicheid + "&IMEI=" + IMEI.Text);
+                            var status = response.Content.ReadAsStringAsync().Result;
+                            int result = 0;
+                            if (int.TryParse(status, out result))
                             {
-                                if (_int > 0)
+                                if (result > 0)
                                 {
                                     await DisplayAlert("消息", "绑定成功", "OK");
                                     Application.Current.Properties["IMEI"] = IMEI.Text;

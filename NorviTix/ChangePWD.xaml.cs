@@ -26,11 +26,11 @@ namespace NorviTix
 				                                         Application.Current.Properties["USER_ID"] + "&Password=" + CommonClass.GetMD5(this.Password.Text)+"&Oldpassword="+CommonClass.GetMD5(this.OldPassword.Text));
 				    var backMsg = response.Content.ReadAsStringAsync().Result;
 
-				    int jg;
+				    int result;
 
-				    if (int.TryParse(backMsg, out jg))
+				    if (int.TryParse(backMsg, out result))
 				    {
-					    if (jg == 1)
+					    if (result == 1)
 					    {
 						    await DisplayAlert("消息", "更改密码成功", "OK");
 						    await Navigation.PopModalAsync();

@@ -20,23 +20,23 @@ namespace NorviTix
             {
                 if (!string.IsNullOrEmpty(item.code))
                 {
-                    var tmp = item.code.Substring(0, 1).ToUpper();
-                    if (tmp == "P")
+                    var group = item.code.Substring(0, 1).ToUpper();
+                    if (group == "P")
                     {
                         PImage.Source = "attention.png";
                         lblPDetail.Text = lblPDetail.Text + item.code + ":" + item.codedesc + "  ";
                     }
-                    if (tmp == "U")
+                    if (group == "U")
                     {
                         UImage.Source = "attention.png";
                         lblUDetail.Text = lblUDetail.Text + item.code + ":" + item.codedesc + "  ";
                     }
-                    if (tmp == "C")
+                    if (group == "C")
                     {
                         CImage.Source = "attention.png";
                         lblCDetail.Text = lblCDetail.Text + item.code + ":" + item.codedesc + "  ";
                     }
-                    if (tmp == "B")
+                    if (group == "B")
                     {
                         BImage.Source = "attention.png";
                         lblBDetail.Text = lblBDetail.Text + item.code + ":" + item.codedesc + "  ";
@@ -79,7 +79,7 @@ namespace NorviTix
             {
                 if (100 - 10 * count <= 0)
                 {
-                    lblScore.Text = 10 + string.Empty;
+                    lblScore.Text = "10";
                 }
                 else
                 {
@@ -131,7 +131,7 @@ namespace NorviTix
             this.CDetail.IsVisible = true;
         }
 
-        private void TaptoDDetail(object sender, EventArgs e)
+        private void TaptoBDetail(object sender, EventArgs e)
         {
             if (BDetail.IsVisible)
             {

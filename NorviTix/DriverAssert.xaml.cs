@@ -26,16 +26,14 @@ namespace NorviTix
         {
             try
             {
-                using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler() { });
+                using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new Uri(@"http://open.example");
-                using HttpResponseMessage stringResult = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=tboxscorebytboxid&tboxid=" + (string)Application.Current.Properties["tboxid"]);
-                stringResult.EnsureSuccessStatusCode();
-                string getResult = stringResult.Content.ReadAsStringAsync().Result;
-                if (getResult != "0")
+                using HttpResponseMessage response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=tboxscorebytboxid&tboxid=" + (string)Application.Current.Properties["tboxid"]);
+                response.EnsureSuccessStatusCode();
+                string result = response.Content.ReadAsStringAsync().Result;
+                if (result != "0")
                 {
-                    var getTboxfirst = Newtonsoft.Json.JsonConvert.DeserializeObject<List<TboxScore>>(getResult).FirstOrDefault();
-
-                    tScore = getTboxfirst;
+                    tScore = Newtonsoft.Json.JsonConvert.DeserializeObject<List<TboxScore>>(result).FirstOrDefault();
                 }
                 await SetScore("安全驾驶");
             }
@@ -91,9 +89,9 @@ namespace NorviTix
                     await Task.Delay(waitTime);
                     if (double.TryParse(tScore.anquanscore, out lblvalue))
                     {
-                        double roundreuslt = Math.Round(lblvalue);
-                        lblScore.Text = roundreuslt.ToString();
-                        setCircularValue((int)roundreuslt);
+                        double roundresult = Math.Round(lblvalue);
+                        lblScore.Text = roundresult.ToString();
+                        setCircularValue((int)roundresult);
                     }
                 }
                 else if (type == "环保驾驶")
@@ -138,9 +136,9 @@ namespace NorviTix
                     await Task.Delay(waitTime);
                     if (double.TryParse(tScore.huanbaoscore, out lblvalue))
                     {
-                        double roundreuslt = Math.Round(lblvalue);
-                        lblScore.Text = roundreuslt.ToString();
-                        setCircularValue((int)roundreuslt);
+                        double roundresult = Math.Round(lblvalue);
+                        lblScore.Text = roundresult.ToString();
+                        setCircularValue((int)roundresult);
                     }
                 }
                 else if (type == "驾驶习惯")
@@ -185,9 +183,9 @@ namespace NorviTix
                     await Task.Delay(waitTime);
                     if (double.TryParse(tScore.xiguanscore, out lblvalue))
                     {
-                        double roundreuslt = Math.Round(lblvalue);
-                        lblScore.Text = roundreuslt.ToString();
-                        setCircularValue((int)roundreuslt);
+                        double roundresult = Math.Round(lblvalue);
+                        lblScore.Text = roundresult.ToString();
+                        setCircularValue((int)roundresult);
                     }
                 }
                 else if (type == "低碳生活")
@@ -232,9 +230,9 @@ namespace NorviTix
                     await Task.Delay(waitTime);
                     if (double.TryParse(tScore.ditanscore, out lblvalue))
                     {
-                        double roundreuslt = Math.Round(lblvalue);
-                        lblScore.Text = roundreuslt.ToString();
-                        setCircularValue((int)roundreuslt);
+                        double roundresult = Math.Round(lblvalue);
+                        lblScore.Text = roundresult.ToString();
+                        setCircularValue((int)roundresult);
                     }
                 }
             }
@@ -242,8 +240,8 @@ namespace NorviTix
             int tboxScoreNum;
             if (int.TryParse(lblScore.Text, out tboxScoreNum))
             {
-                Random radom = new Random();
-                tboxScoreNum = tboxScoreNum - Convert.ToInt16(radom.Next(0, 10));
+                Random random = new Random();
+                tboxScoreNum = tboxScoreNum - random.Next(0, 10);
                 lblDetail.Text = "您的" + type + "得分打败了全国" + tboxScoreNum + "%的人";
             }
             return true;

@@ -27,7 +27,7 @@ namespace NorviTix
             MessagingCenter.Unsubscribe<FamilyViewModel>(this, "Detail");
         }
         public TapLockVars TapLockVars { get; set; }
-        async void TaptoBack(object sener, EventArgs e)
+        async void TaptoBack(object sender, EventArgs e)
         {
             if (this.AcquireTapLock())
             {

@@ -17,7 +17,7 @@ namespace NorviTix
 
             if (string.IsNullOrEmpty(item.kinid))
             {
-                LabeDelete.IsVisible = false;
+                LabelDelete.IsVisible = false;
             }
             family = item;
             nickname.Text = item.nickname;
@@ -56,18 +56,18 @@ namespace NorviTix
 
                     using var client = new HttpClient(new NativeMessageHandler());
                     client.BaseAddress = new Uri("http://open.service.example/");
-                    var resultCode = string.Empty;
+                    var method = string.Empty;
 
                     if (string.IsNullOrEmpty(family.kinid))
                     {
-                        resultCode = "&method=pinganfamilyi";
+                        method = "&method=pinganfamilyi";
                     }
                     else
                     {
-                        resultCode = "&method=pinganfamilyu&kinid=" + family.kinid;
+                        method = "&method=pinganfamilyu&kinid=" + family.kinid;
                     }
 
-                    var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + resultCode + "&userid=" + Application.Current.Properties["USER_ID"] + "&nickname=" + Uri.EscapeDataString(nickname.Text ?? string.Empty)
+                    var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + method + "&userid=" + Application.Current.Properties["USER_ID"] + "&nickname=" + Uri.EscapeDataString(nickname.Text ?? string.Empty)
                         + "&mobil1=" + mobil1.Text + "&mobil2=" + mobil2.Text);
                     string jsonStr = response.Content.ReadAsStringAsync().Result;
                     if (jsonStr == "1")

@@ -57,9 +57,9 @@ namespace NorviTix
             });
             MessagingCenter.Subscribe<MainDetailPage>(this, "Notice", (nothing) =>
             {
-                var AlertPage = (Page)ViewFactory.CreatePage<AlertPushListViewModel, Page>();
-                NavigationPage.SetHasNavigationBar(AlertPage, false);
-                Detail = new NavigationPage(AlertPage);
+                var alertPage = ViewFactory.CreatePage<AlertPushListViewModel, Page>();
+                NavigationPage.SetHasNavigationBar(alertPage, false);
+                Detail = new NavigationPage(alertPage);
             });
         }
         async void CheckRegInfo()
@@ -71,7 +71,7 @@ namespace NorviTix
                 if (action == true)
                 {
                     CommonClass.isSecondReg = true;
-                    App.SetMainPage(new NavigationPage((Page)ViewFactory.CreatePage<RegCarinfoViewModel, Page>()));
+                    App.SetMainPage(new NavigationPage(ViewFactory.CreatePage<RegCarinfoViewModel, Page>()));
                 }
                 
             }
@@ -81,7 +81,7 @@ namespace NorviTix
                 if (action == true)
                 {
                     CommonClass.isSecondReg = true;
-                    App.SetMainPage(new NavigationPage((Page)ViewFactory.CreatePage<RegCarinfoViewModel, Page>()));
+                    App.SetMainPage(new NavigationPage(ViewFactory.CreatePage<RegCarinfoViewModel, Page>()));
                 }
             }
 
@@ -96,13 +96,13 @@ namespace NorviTix
         private void ClicktoMyCount(object sender, EventArgs e)
         {
             IsPresented = false;
-            Detail = (Page)ViewFactory.CreatePage<MyCountViewModel, Page>();
+            Detail = ViewFactory.CreatePage<MyCountViewModel, Page>();
         }
         //车辆信息
         private void ClicktoCarInfo(object sender, EventArgs e)
         {
             IsPresented = false;
-            Detail = (Page)ViewFactory.CreatePage<VehicleViewModel, Page>();
+            Detail = ViewFactory.CreatePage<VehicleViewModel, Page>();
         }
         //车辆轨迹回放
         private void ClicktoHisTrace(object sender, EventArgs e)
@@ -120,14 +120,14 @@ namespace NorviTix
         private void ClicktoViolation(object sender, EventArgs e)
         {
             IsPresented = false;
-            Detail = (Page)ViewFactory.CreatePage<ViolationQueryViewModel, Page>();
+            Detail = ViewFactory.CreatePage<ViolationQueryViewModel, Page>();
         }
        //退出
         private void ClicktoLogout(object sender, EventArgs e)
         {
             IsPresented = false;
             
-            Application.Current.MainPage = new NavigationPage((Page)ViewFactory.CreatePage<LoginViewModel, Page>());
+            Application.Current.MainPage = new NavigationPage(ViewFactory.CreatePage<LoginViewModel, Page>());
 
         }
         //米宝社区

@@ -90,9 +90,9 @@ namespace NorviTix
             if (CommonClass.needScantobind)
             {
                 await Task.Delay(500);//延时500
-                ScanPage ScanPage = new ScanPage();
-                NavigationPage.SetHasNavigationBar(ScanPage, false);
-                await this.Navigation.PushAsync(ScanPage);
+                ScanPage scanPage = new ScanPage();
+                NavigationPage.SetHasNavigationBar(scanPage, false);
+                await this.Navigation.PushAsync(scanPage);
                 CommonClass.needScantobind = false;
             }
         }
@@ -108,9 +108,9 @@ namespace NorviTix
                 _cancelSource = new System.Threading.CancellationTokenSource();
                 if (_geolocator == null)
                     _geolocator = DependencyService.Get<XLabs.Platform.Services.Geolocation.IGeolocator>();
-                XLabs.Platform.Services.Geolocation.Position Pos = await _geolocator.GetPositionAsync(timeout: 1000, cancelToken: _cancelSource.Token, includeHeading: true);
-                lat = Pos.Latitude;
-                lon = Pos.Longitude;
+                XLabs.Platform.Services.Geolocation.Position position = await _geolocator.GetPositionAsync(timeout: 1000, cancelToken: _cancelSource.Token, includeHeading: true);
+                lat = position.Latitude;
+                lon = position.Longitude;
             }
             catch (Exception)
             {
@@ -145,7 +145,7 @@ namespace NorviTix
         void CountlayoutShow()
         {
             DateTime beginTime = DateTime.Now;
-            Device.StartTimer(TimeSpan.FromSeconds(0.033333333333333333),
+            Device.StartTimer(TimeSpan.FromSeconds(1.0 / 30),
                 () =>
                 {
                     var seconds = (DateTime.Now - beginTime).TotalSeconds;
@@ -178,10 +178,10 @@ namespace NorviTix
 
             if (CommonClass.CheckProperties("tboxid"))
             {
-                DriverAssert DriverAssert = new DriverAssert();
-                assertPage = DriverAssert;
-                NavigationPage.SetHasNavigationBar(DriverAssert, false);
-                await this.Navigation.PushAsync(DriverAssert);
+                DriverAssert driverAssert = new DriverAssert();
+                assertPage = driverAssert;
+                NavigationPage.SetHasNavigationBar(driverAssert, false);
+                await this.Navigation.PushAsync(driverAssert);
             }
 
             Assertlayout.BackgroundColor = Color.Transparent;
@@ -202,10 +202,10 @@ namespace NorviTix
             StackLayout Scanlayout = (StackLayout)sender;
             Scanlayout.BackgroundColor = Color.FromHex("#02163f");
 
-            ScanPage ScanPage = new ScanPage();
-            NavigationPage.SetHasNavigationBar(ScanPage, false);
+            ScanPage scanPage = new ScanPage();
+            NavigationPage.SetHasNavigationBar(scanPage, false);
               
-            await this.Navigation.PushAsync(ScanPage);
+            await this.Navigation.PushAsync(scanPage);
 
             Scanlayout.BackgroundColor = Color.Transparent;
 
@@ -223,8 +223,8 @@ namespace NorviTix
 
                 CheckRegInfo();
 
-                StackLayout Trancelayout = (StackLayout)sender;
-            Trancelayout.BackgroundColor = Color.FromHex("#02163f");
+                StackLayout Tracelayout = (StackLayout)sender;
+            Tracelayout.BackgroundColor = Color.FromHex("#02163f");
 
             if (CommonClass.CheckProperties("tboxid"))
             {
@@ -241,7 +241,7 @@ namespace NorviTix
                 }
             }
 
-            Trancelayout.BackgroundColor = Color.Transparent;
+            Tracelayout.BackgroundColor = Color.Transparent;
             Countlayout.IsVisible = false;
             imgUser.Source = "home_mycarkwhite.png";
 
@@ -254,13 +254,13 @@ namespace NorviTix
             if (this.AcquireTapLock())
             {
 
-                StackLayout Alertlayout = (StackLayout)sender;
-                Alertlayout.BackgroundColor = Color.FromHex("#02163f");
-                Page AlertPage = (Page)ViewFactory.CreatePage<ViewModels.AlertPushListViewModel, Page>();
-                NavigationPage.SetHasNavigationBar(AlertPage, false);
+                StackLayout AlertListlayout = (StackLayout)sender;
+                AlertListlayout.BackgroundColor = Color.FromHex("#02163f");
+                Page alertListPage = ViewFactory.CreatePage<ViewModels.AlertPushListViewModel, Page>();
+                NavigationPage.SetHasNavigationBar(alertListPage, false);
 
-                await this.Navigation.PushAsync(AlertPage);
-                Alertlayout.BackgroundColor = Color.Transparent;
+                await this.Navigation.PushAsync(alertListPage);
+                AlertListlayout.BackgroundColor = Color.Transparent;
             
 
             Countlayout.IsVisible = false;
@@ -277,9 +277,9 @@ namespace NorviTix
                 Mycountlayout.BackgroundColor = Color.FromHex("#EAEAEA");
                 Mycountlayout.BackgroundColor = Color.White;
 
-                Page AccountPage = (Page)ViewFactory.CreatePage<ViewModels.MyCountViewModel, Page>();
-                NavigationPage.SetHasNavigationBar(AccountPage, false);
-                await this.Navigation.PushAsync(AccountPage);
+                Page accountPage = ViewFactory.CreatePage<ViewModels.MyCountViewModel, Page>();
+                NavigationPage.SetHasNavigationBar(accountPage, false);
+                await this.Navigation.PushAsync(accountPage);
 
                 Countlayout.IsVisible = false;
                 imgUser.Source = "home_mycarkwhite.png";
@@ -294,9 +294,9 @@ namespace NorviTix
                 MiBaolayout.BackgroundColor = Color.White;
 
 
-                MiBaoSociety MiBaoSociety = new MiBaoSociety();
-                NavigationPage.SetHasNavigationBar(MiBaoSociety, false);
-                await this.Navigation.PushAsync(MiBaoSociety);
+                MiBaoSociety miBaoSociety = new MiBaoSociety();
+                NavigationPage.SetHasNavigationBar(miBaoSociety, false);
+                await this.Navigation.PushAsync(miBaoSociety);
                 Countlayout.IsVisible = false;
 
                 imgUser.Source = "home_mycarkwhite.png";
@@ -310,9 +310,9 @@ namespace NorviTix
                 Alertlayout.BackgroundColor = Color.FromHex("#EAEAEA");
                 Alertlayout.BackgroundColor = Color.White;
 
-                Page AlertPage = (Page)ViewFactory.CreatePage<ViewModels.AlertPageViewModel, Page>();
-                NavigationPage.SetHasNavigationBar(AlertPage, false);
-                await this.Navigation.PushAsync(AlertPage);
+                Page alertPage = ViewFactory.CreatePage<ViewModels.AlertPageViewModel, Page>();
+                NavigationPage.SetHasNavigationBar(alertPage, false);
+                await this.Navigation.PushAsync(alertPage);
 
                 Countlayout.IsVisible = false;
                 imgUser.Source = "home_mycarkwhite.png";
@@ -340,9 +340,9 @@ namespace NorviTix
                 MessagingCenter.Unsubscribe<NorviTix.ViewModels.SuperuserViewModel>(this, "updatemain");
                 MessagingCenter.Unsubscribe<DriverAssert>(this, "Trace");
 
-                var LoginPage = (Page)ViewFactory.CreatePage<ViewModels.LoginViewModel, Page>();
-                NavigationPage.SetHasNavigationBar(LoginPage, false);
-                Application.Current.MainPage = new NavigationPage(LoginPage);
+                var loginPage = ViewFactory.CreatePage<ViewModels.LoginViewModel, Page>();
+                NavigationPage.SetHasNavigationBar(loginPage, false);
+                Application.Current.MainPage = new NavigationPage(loginPage);
             }
 
         }
@@ -356,12 +356,12 @@ namespace NorviTix
                 Updatelayout.BackgroundColor = Color.FromHex("#EAEAEA");
                 Updatelayout.BackgroundColor = Color.White;
 
-                var lin = await CommonClass.AutoUpdateCheck();
+                var url = await CommonClass.AutoUpdateCheck();
 
                 Countlayout.IsVisible = false;
                 imgUser.Source = "home_mycarkwhite.png";
 
-                Updateornot(lin);
+                Updateornot(url);
             }
 
         }
@@ -407,9 +407,9 @@ namespace NorviTix
                     CarInfolayout.BackgroundColor = Color.FromHex("#EAEAEA");
                     CarInfolayout.BackgroundColor = Color.White;
 
-                    Page RegCarinfoPage = (Page)ViewFactory.CreatePage<ViewModels.VehicleViewModel, Page>();
-                    NavigationPage.SetHasNavigationBar(RegCarinfoPage, false);
-                    await this.Navigation.PushAsync(RegCarinfoPage);
+                    Page vehiclePage = ViewFactory.CreatePage<ViewModels.VehicleViewModel, Page>();
+                    NavigationPage.SetHasNavigationBar(vehiclePage, false);
+                    await this.Navigation.PushAsync(vehiclePage);
 
                 }
                 else
@@ -436,7 +436,7 @@ namespace NorviTix
                 if (answer)
                 {
                     CommonClass.isSecondReg = true;
-                    Page RegCarinfoPage = (Page)ViewFactory.CreatePage<ViewModels.RegCarinfoViewModel, Page>();
+                    Page RegCarinfoPage = ViewFactory.CreatePage<ViewModels.RegCarinfoViewModel, Page>();
                     NavigationPage.SetHasNavigationBar(RegCarinfoPage, false);
                     App.SetMainPage(new NavigationPage(RegCarinfoPage));
 
@@ -467,9 +467,9 @@ namespace NorviTix
                     HttpResponseMessage response = await client.GetAsync("GetMobileCarTraceData?isspec=1" + "&tboxid=" + (string)Application.Current.Properties["tboxid"] + "&lastupdate=1");
 
 
-                    var Content = response.Content.ReadAsStringAsync().Result;
+                    var content = response.Content.ReadAsStringAsync().Result;
 
-                    NorviTix.Models.FormatRows result = JsonConvert.DeserializeObject<NorviTix.Models.FormatRows>(Content);
+                    NorviTix.Models.FormatRows result = JsonConvert.DeserializeObject<NorviTix.Models.FormatRows>(content);
 
                     var resultobject = new List<NorviTix.Models.XingCheng>();
 
@@ -530,9 +530,9 @@ namespace NorviTix
 
         void ClicktoLight(object sender, EventArgs e)
         {
-            Entry Entrypwd = (Entry)sender;
+            Entry entry = (Entry)sender;
 
-            if (!string.IsNullOrEmpty(Entrypwd.Text))
+            if (!string.IsNullOrEmpty(entry.Text))
             {
                 BtnCheck.BackgroundColor = Color.FromHex("#0060ad");
                 BtnCheck.IsEnabled = true;
@@ -561,10 +561,10 @@ namespace NorviTix
 
                     HttpResponseMessage response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=login&mobil="
                         + Application.Current.Properties["mobil"] + "&password=" + CommonClass.GetMD5(Entrypwd.Text) + "&Source=G");
-                    var dd = response.Content.ReadAsStringAsync().Result;
+                    var result = response.Content.ReadAsStringAsync().Result;
 
-                    int re;
-                    if (int.TryParse(dd, out re))
+                    int code;
+                    if (int.TryParse(result, out code))
                     {
                         await DisplayAlert("消息", "密码有误，没有权限进入", "OK");
 

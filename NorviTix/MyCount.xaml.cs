@@ -36,9 +36,9 @@ namespace NorviTix
 			//管理员不能修改密码
 			if (CommonClass.CheckProperties("USER_ID"))
 			{
-				var userrole = (int)(Application.Current.Properties["USER_ID"]);
+				var userid = (int)Application.Current.Properties["USER_ID"];
 				//如果是管理员则直接返回
-				if (userrole == 3)
+				if (userid == 3)
 				{
 					return;
 				}

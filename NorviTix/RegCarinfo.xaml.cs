@@ -26,13 +26,13 @@ namespace NorviTix
                 PrePicker.Items.Add(pre);
             }
 
-            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Brand", (sener, arg) => {
+            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Brand", (sender, arg) => {
 
                 Brand.Text = arg.brandname;
 
             });
 
-            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Series", (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Series", (sender, arg) =>
             {
 
                 Series.Text = arg.seriesname;
@@ -40,7 +40,7 @@ namespace NorviTix
             });
 
 
-            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Style", async (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Style", async (sender, arg) =>
             {
 
                 Style.Text = arg.stylename;
@@ -111,7 +111,7 @@ namespace NorviTix
 
                                var id = (string)Application.Current.Properties["qicheid"];
 
-                               var response = await client.GetAsync(string.IsNullOrEmpty(id.ToString()) ? "getqiche?isspec=1" : "getqiche?isspec=1&id="+ id);
+                               var response = await client.GetAsync(string.IsNullOrEmpty(id) ? "getqiche?isspec=1" : "getqiche?isspec=1&id="+ id);
 
                                string content = response.Content.ReadAsStringAsync().Result;
 
@@ -203,7 +203,7 @@ namespace NorviTix
         void FocusetoDirect(object sender, EventArgs e)
         {
 
-            Navigation.PushAsync((Page)ViewFactory.CreatePage<SelectRegVehicleViewModel, Page>());
+            Navigation.PushAsync(ViewFactory.CreatePage<SelectRegVehicleViewModel, Page>());
         }
 
         void ChangetoLight(object sender, EventArgs e)
@@ -266,9 +266,9 @@ namespace NorviTix
                     var response = await client.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=Gettboxbyimei&imei=" + imei.Text);
 
                     string content = response.Content.ReadAsStringAsync().Result;
-                    int chuang;
+                    int code;
 
-                    if (int.TryParse(content, out chuang))
+                    if (int.TryParse(content, out code))
                     {
 
                           SetItemEnable(true);

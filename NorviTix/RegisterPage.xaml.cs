@@ -12,20 +12,20 @@ namespace NorviTix
         public RegisterPage()
         {
             InitializeComponent();
-            EnalbeBtnRegister(false);
+            EnableBtnRegister(false);
             MessagingCenter.Subscribe<RegisterViewModel, string>(this, "RegisterMessage", async (sender, arg) =>
             {
                 
-                    EnalbeBtnRegister(true);
+                    EnableBtnRegister(true);
                     int code;
                     if (int.TryParse(arg, out code))
                     {
                         if (code > 0)
                         {
                             await DisplayAlert("消息提醒", "注册成功", "OK");
-                            Page sinMainPage = ViewFactory.CreatePage<RegCarinfoViewModel, Page>();
-                            NavigationPage.SetHasNavigationBar(sinMainPage, false);
-                            await Navigation.PushAsync(sinMainPage);
+                            Page regCarinfoPage = ViewFactory.CreatePage<RegCarinfoViewModel, Page>();
+                            NavigationPage.SetHasNavigationBar(regCarinfoPage, false);
+                            await Navigation.PushAsync(regCarinfoPage);
                         }
                         else if(code == -1)
                         {
@@ -45,14 +45,14 @@ namespace NorviTix
         public RegisterPage(string Loginissue)
         {
             InitializeComponent();
-            EnalbeBtnRegister(false);  
+            EnableBtnRegister(false);  
             Title ="修改密码";
             btnRegister.IsVisible = false;
             btnChange.IsVisible = true;
             MessagingCenter.Subscribe<RegisterViewModel, string>(this, "RegisterMessage", async(sender, arg) =>
             {
 
-                EnalbeBtnRegister(true);
+                EnableBtnRegister(true);
                 if (arg == "-1")
                 {
 
@@ -68,9 +68,9 @@ namespace NorviTix
                     int code;
                     if (int.TryParse(arg, out code)){
                         await DisplayAlert("消息提醒", "修改成功", "OK");
-                        var sinMainPage = new MainSinglePage();
-                        NavigationPage.SetHasNavigationBar(sinMainPage, false);
-                        App.SetMainPage(new NavigationPage(sinMainPage));
+                        var mainPage = new MainSinglePage();
+                        NavigationPage.SetHasNavigationBar(mainPage, false);
+                        App.SetMainPage(new NavigationPage(mainPage));
                     }else{
                         await DisplayAlert("消息提醒", "修改密码失败，请稍候再试", "OK");
                     }              
@@ -94,7 +94,7 @@ namespace NorviTix
                 rpassword.BackgroundColor = Color.White;
                 if (!string.IsNullOrEmpty(Verifycode.Text))
                 {
-                    EnalbeBtnRegister(true);
+                    EnableBtnRegister(true);
                 }
             }
             else
@@ -103,7 +103,7 @@ namespace NorviTix
                 {
                     rpassword.BackgroundColor = Color.Red;   
                 }
-                EnalbeBtnRegister(false);
+                EnableBtnRegister(false);
             }
         }
 
@@ -111,15 +111,15 @@ namespace NorviTix
         {
             if (!string.IsNullOrEmpty(Password.Text) && !string.IsNullOrEmpty(Username.Text))
             {
-                EnalbeBtnRegister(false);
+                EnableBtnRegister(false);
                 if (!string.IsNullOrEmpty(Verifycode.Text))
                 {
-                    EnalbeBtnRegister(true);
+                    EnableBtnRegister(true);
                 }
             }
             else
             {
-                EnalbeBtnRegister(false);
+                EnableBtnRegister(false);
             }
         }
 
@@ -154,7 +154,7 @@ namespace NorviTix
 
         }
 
-        private void EnalbeBtnRegister(bool isEnable)
+        private void EnableBtnRegister(bool isEnable)
         {
             if (isEnable)
             {

@@ -100,9 +100,7 @@ namespace NorviTix
                 {
                     using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("https://open.carapi.example/");
-                    var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=sendcommand&tboxid=" + Application.Current.Properties["tboxid"] + "&commandtype=50&subtype=0");
-
-                    HttpResponseMessage response = await getTask;
+                    HttpResponseMessage response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=sendcommand&tboxid=" + Application.Current.Properties["tboxid"] + "&commandtype=50&subtype=0");
                     String responseString = response.Content.ReadAsStringAsync().Result;
                     if (int.TryParse(responseString, out result))
                     {
@@ -128,9 +126,7 @@ namespace NorviTix
                 {
                     using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("https://open.carapi.example/");
-                    var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=sendcommand&tboxid=0&commandtype=100&subtype=0&Userid=" + Application.Current.Properties["USER_ID"]);
-
-                    HttpResponseMessage response = await getTask;
+                    HttpResponseMessage response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=sendcommand&tboxid=0&commandtype=100&subtype=0&Userid=" + Application.Current.Properties["USER_ID"]);
                     String responseString =  response.Content.ReadAsStringAsync().Result;
                     if (int.TryParse(responseString, out result))
                     {
@@ -171,8 +167,7 @@ namespace NorviTix
                     using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("https://open.carapi.example/");
                     var _userid = (int)Application.Current.Properties["USER_ID"];
-                    var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getguserinfo&userid=" + Application.Current.Properties["USER_ID"]);
-                    HttpResponseMessage response = await getTask;
+                    HttpResponseMessage response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getguserinfo&userid=" + Application.Current.Properties["USER_ID"]);
                     String responseString =  response.Content.ReadAsStringAsync().Result;
                     if (responseString != "0")
                     {
@@ -224,7 +219,7 @@ namespace NorviTix
 
         #region 获取扫描数据 GetScanData
         //获取扫描的数据
-        async void GetScanData(int Taskid,bool isremove)
+        async void GetScanData(int controlid,bool isremove)
         {
             try
             {
@@ -235,8 +230,7 @@ namespace NorviTix
 
                 using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("https://open.carapi.example/");
-                var getTask = httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getcommandresult&controlid=" + Taskid);
-                HttpResponseMessage response = await getTask;
+                HttpResponseMessage response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=getcommandresult&controlid=" + controlid);
                 String responseString = response.Content.ReadAsStringAsync().Result;
                 if (int.TryParse(responseString, out result))
                 {
@@ -294,7 +288,7 @@ namespace NorviTix
             btnScan.TextColor = Color.FromHex("#9AFF9A");
             light.IsVisible = true;
             DateTime beginTime = DateTime.Now;
-            Device.StartTimer(TimeSpan.FromSeconds(0.03333333333333333), () => {
+            Device.StartTimer(TimeSpan.FromSeconds(1.0 / 30), () => {
                 var angle = (DateTime.Now - beginTime).TotalSeconds;
                 var s = 1 - Math.Abs(((angle % 10) - 9) / 9);
                 AbsoluteLayout.SetLayoutBounds(light, new Rectangle(s, s, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));

@@ -135,11 +135,11 @@ namespace NorviTix
                     date = date.Replace("月", "-").Replace("日", string.Empty);
                     var begin = DateTime.Parse(year + "-" + date);
                     var end = begin.AddDays(1);
-                    using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
-                    Client.BaseAddress = new Uri("http://telematics.example/vehicle/");
+                    using HttpClient client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    client.BaseAddress = new Uri("http://telematics.example/vehicle/");
                     //接口调用
                     var qicheid = App.Current.Properties["qicheid"];
-                    var response = await Client.GetAsync("GetTboxXingchengsumData?isspec=1&qicheid=" + qicheid + "&starttime=" + begin.Year + "-" + begin.Month + "-" + begin.Day + "&endtime=" + end.Year + "-" + end.Month + "-" + end.Day);
+                    var response = await client.GetAsync("GetTboxXingchengsumData?isspec=1&qicheid=" + qicheid + "&starttime=" + begin.Year + "-" + begin.Month + "-" + begin.Day + "&endtime=" + end.Year + "-" + end.Month + "-" + end.Day);
                     if (count != sumcount)//已切换到别的日期
                         return;
                     var response_body = response.Content.ReadAsStringAsync().Result;

@@ -19,17 +19,17 @@ namespace NorviTix
         {
             InitializeComponent();
 
-            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Brand", (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Brand", (sender, arg) =>
             {
                 lblBrand.Text = arg.brandname;
                 brandid = arg.brandid;
             });
-            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Series", (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Series", (sender, arg) =>
             {
                 txtSeries.Detail = arg.seriesname;
                 seriesid = arg.seriesid;
             });
-            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Style", async (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, RegVehicleModel>(this, "Style", async (sender, arg) =>
             {
                 txtStyle.Detail = arg.stylename;
                 styleid = arg.styleid;
@@ -55,9 +55,9 @@ namespace NorviTix
                 await Task.Delay(1000);
                 if (await this.DisplayAlert("消息", "请确保盒子插在车上并启动汽车，是否执行汽车检测以完成绑定", "是", "否"))
                 {
-                    ScanPage sp = new ScanPage();
-                    NavigationPage.SetHasNavigationBar(sp, false);  
-                    await Navigation.PushAsync(sp);
+                    ScanPage scanPage = new ScanPage();
+                    NavigationPage.SetHasNavigationBar(scanPage, false);  
+                    await Navigation.PushAsync(scanPage);
                     Navigation.RemovePage(this);
                     
                 }
@@ -82,7 +82,7 @@ namespace NorviTix
         async void TaptoChangeIMEI(object sender, EventArgs e)
         {
             if (CommonClass.CheckProperties("USER_ID")) {
-                int userid = (int)(Application.Current.Properties)["USER_ID"];
+                int userid = (int)Application.Current.Properties["USER_ID"];
                 if (userid == 3)
                     return;
             }
@@ -106,7 +106,7 @@ namespace NorviTix
         {
             if (this.AcquireTapLock()) 
             {
-                Navigation.PushAsync((Page)ViewFactory.CreatePage<SelectRegVehicleViewModel, Page>());
+                Navigation.PushAsync(ViewFactory.CreatePage<SelectRegVehicleViewModel, Page>());
             }
         }
         async void ClicktoSave(object sender, EventArgs e)
@@ -124,14 +124,14 @@ namespace NorviTix
                     {
                         qicheid = "0";
                     }
-                    var resNara = await client.GetAsync("v1.ashx?key="+CommonClass.openApikey+"&method=updateqicheinfo&Userid=" + Application.Current.Properties["USER_ID"] + "&Tboxid=" + Application.Current.Properties["tboxid"] + "&Qicheid=" + qicheid + "&Chepaino=" + Chepai.Text + "&brandid="
+                    var response = await client.GetAsync("v1.ashx?key="+CommonClass.openApikey+"&method=updateqicheinfo&Userid=" + Application.Current.Properties["USER_ID"] + "&Tboxid=" + Application.Current.Properties["tboxid"] + "&Qicheid=" + qicheid + "&Chepaino=" + Chepai.Text + "&brandid="
                         + brandid + "&seriesid=" + seriesid + "&styleid=" + styleid);
 
-                    string result = resNara.Content.ReadAsStringAsync().Result;
-                    Int32 result1;
-                    if (Int32.TryParse(result, out result1))
+                    string result = response.Content.ReadAsStringAsync().Result;
+                    Int32 code;
+                    if (Int32.TryParse(result, out code))
                     {
-                        if (result1 > 0)
+                        if (code > 0)
                         {
                             await DisplayAlert("消息", "更新成功", "OK");
                             btnSave.BackgroundColor = Color.FromHex("EAEAEA");

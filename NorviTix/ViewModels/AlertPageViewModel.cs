@@ -37,7 +37,7 @@ namespace NorviTix.ViewModels
         private bool _chekuangflag = false;
         private bool _pinganflag = false;
 
-        private async void SwichChange(string switchValue,bool value)
+        private async void SwitchChange(string switchValue,bool value)
         {
                      
             try
@@ -71,7 +71,7 @@ namespace NorviTix.ViewModels
 
             set {                
                 SetProperty(ref _bufangflag, value);
-                SwichChange("1", value);
+                SwitchChange("1", value);
              }
         }
         public bool habitflag
@@ -80,7 +80,7 @@ namespace NorviTix.ViewModels
 
             set {              
                 SetProperty(ref _habitflag, value);                
-                SwichChange("2", value);
+                SwitchChange("2", value);
              }
         }
 
@@ -90,7 +90,7 @@ namespace NorviTix.ViewModels
 
             set {                
                 SetProperty(ref _chekuangflag, value);
-                SwichChange("3", value);
+                SwitchChange("3", value);
              }
         }
 
@@ -100,7 +100,7 @@ namespace NorviTix.ViewModels
 
             set {               
                 SetProperty(ref _pinganflag, value);
-                SwichChange("4", value);
+                SwitchChange("4", value);
                 if (isfamilycanadd && value == true)//带来家人和宠物    
                 {
                     NavigateNew();
@@ -114,24 +114,24 @@ namespace NorviTix.ViewModels
         {
             this.isLoading = true;
 
-            var userlist = await GetData();
+            var setting = await GetData();
             this.isLoading = false;
-            if (userlist != null)
+            if (setting != null)
             {
 
-                if (userlist.bufangflag == "1")
+                if (setting.bufangflag == "1")
                 {
                     this.bufangflag = true;
                 }
-                if (userlist.habitflag == "1")
+                if (setting.habitflag == "1")
                 {
                     this.habitflag = true;
                 }
-                if (userlist.chekuangflag == "1")
+                if (setting.chekuangflag == "1")
                 {
                     this.chekuangflag = true;
                 }
-                if (userlist.pinganflag == "1")
+                if (setting.pinganflag == "1")
                 {
                     this.pinganflag = true;
                 }
@@ -163,8 +163,7 @@ namespace NorviTix.ViewModels
                     {
                         
                         List<pushsetting> result = JsonConvert.DeserializeObject<List<pushsetting>>(msg);
-                        var model = result.FirstOrDefault();
-                        return model;
+                        return result.FirstOrDefault();
 
                     }
                     else

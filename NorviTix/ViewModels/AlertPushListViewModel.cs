@@ -97,9 +97,8 @@ namespace NorviTix.ViewModels
         //首次加载第一个标签的首页
         private async void Firstload()
         {
-            IList<jpushmessage>[] tmparray = Jpusharray;
-            tmparray[0] = await GetData(1);
-            if (tmparray[0] != null && tmparray[0].Any())
+            Jpusharray[0] = await GetData(1);
+            if (Jpusharray[0] != null && Jpusharray[0].Any())
             {
                 JpushList = Jpusharray[0];
                 if (Jpusharray[0].Count() < 10)

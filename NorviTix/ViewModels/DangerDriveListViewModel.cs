@@ -34,22 +34,22 @@ namespace NorviTix.ViewModels
         }
         private async Task< List<DangerDriveViewModel>> GetData()
         {
-            List<DangerDriveViewModel> newsList = null;
+            List<DangerDriveViewModel> list = null;
             try
             {
-                using var _http = new HttpClient(new ModernHttpClient.NativeMessageHandler());
-                _http.BaseAddress = new Uri("http://cloud.vehicleservice.example/vehicle/");
-                var strJson = await _http.GetAsync("GetTboxalarmintimeData?isspec=1" + (string.IsNullOrEmpty(keyValues) ? "" : "&chepaino=" + keyValues));
-                string jsonstr = strJson.Content.ReadAsStringAsync().Result;
-                FormatRows fromatRow = JsonConvert.DeserializeObject<FormatRows>(jsonstr);
-                var newsStr = JsonConvert.DeserializeObject<List<Models.DangerDrive>>(fromatRow.rows.ToString());
-                newsList = newsStr.Select(n => new DangerDriveViewModel(n)).ToList();
+                using var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                httpClient.BaseAddress = new Uri("http://cloud.vehicleservice.example/vehicle/");
+                var response = await httpClient.GetAsync("GetTboxalarmintimeData?isspec=1" + (string.IsNullOrEmpty(keyValues) ? "" : "&chepaino=" + keyValues));
+                string jsonstr = response.Content.ReadAsStringAsync().Result;
+                FormatRows formatRow = JsonConvert.DeserializeObject<FormatRows>(jsonstr);
+                var dangerDrives = JsonConvert.DeserializeObject<List<Models.DangerDrive>>(formatRow.rows.ToString());
+                list = dangerDrives.Select(n => new DangerDriveViewModel(n)).ToList();
             }
             catch (Exception)
             {
                 App.ShowToast(Toasts.Forms.Plugin.Abstractions.ToastNotificationType.Error, "消息提醒", "无法连接服务器，请稍候再试");
             }
-            return newsList;
+            return list;
         }
         
        

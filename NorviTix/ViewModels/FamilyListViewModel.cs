@@ -61,8 +61,8 @@ namespace NorviTix.ViewModels
                 }
                 else
                 {
-                    var carInfos = JsonConvert.DeserializeObject<List<Family>>(jsonStr);
-                    return carInfos.Select(n => new FamilyViewModel(n)).ToList();
+                    var families = JsonConvert.DeserializeObject<List<Family>>(jsonStr);
+                    return families.Select(n => new FamilyViewModel(n)).ToList();
                 }
             }
             catch (Exception ex)

@@ -20,10 +20,10 @@ namespace NorviTix.ViewModels
                 isLoading = false;
                 try
                 {
-                    using var _http = new HttpClient(new ModernHttpClient.NativeMessageHandler());
-                    _http.BaseAddress = new Uri("http://open.vehicleservice.example/");
-                    var strJson = await _http.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=login&mobil=" + USER_NAME + "&password=" + CommonClass.GetMD5(USER_PWD) + "&Source=G");
-                    string jsonstr = strJson.Content.ReadAsStringAsync().Result;
+                    using var httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                    httpClient.BaseAddress = new Uri("http://open.vehicleservice.example/");
+                    var response = await httpClient.GetAsync("v1.ashx?key=" + CommonClass.openApikey + "&method=login&mobil=" + USER_NAME + "&password=" + CommonClass.GetMD5(USER_PWD) + "&Source=G");
+                    string jsonstr = response.Content.ReadAsStringAsync().Result;
                     int result;
                     if (int.TryParse(jsonstr, out result))
                     {

@@ -110,7 +110,7 @@ namespace NorviTix.ViewModels
             var content = response.Content.ReadAsStringAsync().Result;
             if (content == "0")
             {
-                var loginpage = ViewFactory.CreatePage<LoginViewModel, Xamarin.Forms.Page>() as Xamarin.Forms.Page;
+                var loginpage = ViewFactory.CreatePage<LoginViewModel, Xamarin.Forms.Page>();
                             var nav = new Xamarin.Forms.NavigationPage(loginpage);
                             NavigationPage.SetHasNavigationBar(loginpage, false);
                             Xamarin.Forms.Application.Current.MainPage = nav;
@@ -153,28 +153,28 @@ namespace NorviTix.ViewModels
                                 await GetTboxSum();
                                 GetQicheDetail();
                                 //发送推送id
-                                var NotificationID=DependencyService.Get<IXFNotifications>().GetRegistrationID();
-                                if(!string.IsNullOrEmpty(NotificationID)&&NotificationID!=info.registrationid)
-                                SaveRegid(NotificationID);
+                                var registrationid=DependencyService.Get<IXFNotifications>().GetRegistrationID();
+                                if(!string.IsNullOrEmpty(registrationid)&&registrationid!=info.registrationid)
+                                SaveRegid(registrationid);
                                 //检测是否是最新，并提示更新
                                 
-                                var Confversion=string.Empty;
+                                var updateurl=string.Empty;
                         if (!CommonClass.CheckProperties("noupdatetime"))
                             //首次检测
-                            Confversion=await CommonClass.AutoUpdateCheck() ;
+                            updateurl=await CommonClass.AutoUpdateCheck() ;
                             else
                             {
                                 var lasttime=(DateTime)Application.Current.Properties["noupdatetime"];
                                 var time=DateTime.Now-lasttime;
                                if(time.Days>=2)
                                 {
-                                  Confversion=await CommonClass.AutoUpdateCheck() ;
+                                  updateurl=await CommonClass.AutoUpdateCheck() ;
                                 }
                                     
                             }
 
-                            if(!string.IsNullOrEmpty(Confversion))
-                                MessagingCenter.Send<MainViewModel,string>(this,"AutoUpdate",Confversion);
+                            if(!string.IsNullOrEmpty(updateurl))
+                                MessagingCenter.Send<MainViewModel,string>(this,"AutoUpdate",updateurl);
 
                         }
 
@@ -237,8 +237,8 @@ namespace NorviTix.ViewModels
                     var nexttodaydate=lastdate.AddDays(1);
             using var client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
             client.BaseAddress = new Uri("http://cloud.carservice.example/vehicle/");
-            var tboxid=(string)Application.Current.Properties["qicheid"];
-            var response = await client.GetAsync("GetTboxXingchengsumData?isspec=1&qicheid="+tboxid+"&starttime="+lastdate.Year+"-"+lastdate.Month+"-"+lastdate.Day+"&endtime="+nexttodaydate.Year+"-"+nexttodaydate.Month+"-"+nexttodaydate.Day);
+            var qicheid=(string)Application.Current.Properties["qicheid"];
+            var response = await client.GetAsync("GetTboxXingchengsumData?isspec=1&qicheid="+qicheid+"&starttime="+lastdate.Year+"-"+lastdate.Month+"-"+lastdate.Day+"&endtime="+nexttodaydate.Year+"-"+nexttodaydate.Month+"-"+nexttodaydate.Day);
             var content = response.Content.ReadAsStringAsync().Result;
             var formatrows=JsonConvert.DeserializeObject<FormatRows>(content);
             var tboxlist = JsonConvert.DeserializeObject<List<TboxXingchengsum>>(formatrows.rows.ToString());

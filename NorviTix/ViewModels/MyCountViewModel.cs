@@ -125,7 +125,7 @@ namespace NorviTix.ViewModels
                 this.isneedDisplay = false; 
                 if (CommonClass.CheckProperties("secretflag"))
                 {       
-                    secretflag = Xamarin.Forms.Application.Current.Properties["secretflag"].ToString() == "1" ? true : false;
+                    secretflag = Xamarin.Forms.Application.Current.Properties["secretflag"].ToString() == "1";
                 }             
                 else
                 {
@@ -147,16 +147,14 @@ namespace NorviTix.ViewModels
                 {
                     using HttpClient httpClient = new HttpClient(new NativeMessageHandler());
                     httpClient.BaseAddress = new Uri("http://cloud.example/manage/");
-                    int StationId = (int)Xamarin.Forms.Application.Current.Properties["USER_ID"];
-                    HttpResponseMessage result = null;
-                    result = await httpClient.GetAsync(string.IsNullOrEmpty(StationId.ToString()) ? "getuserinfo?isspec=1" : "getuserinfo?isspec=1&id=" + StationId);
+                    int userid = (int)Xamarin.Forms.Application.Current.Properties["USER_ID"];
+                    HttpResponseMessage result = await httpClient.GetAsync(string.IsNullOrEmpty(userid.ToString()) ? "getuserinfo?isspec=1" : "getuserinfo?isspec=1&id=" + userid);
                     var jsonr = result.Content.ReadAsStringAsync().Result;
                     // Deserialize the object  
                     FormatRows formatrows = JsonConvert.DeserializeObject<FormatRows>(jsonr);
-                    user_info feedbackDetails = JsonConvert.DeserializeObject<user_info>(formatrows.Data.ToString());
-                    return feedbackDetails;
+                    return JsonConvert.DeserializeObject<user_info>(formatrows.Data.ToString());
                 }
-                else { return null; };
+                else { return null; }
             }
             catch (Exception ex)
             {

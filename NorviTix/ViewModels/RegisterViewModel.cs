@@ -63,12 +63,12 @@ namespace NorviTix.ViewModels {
 
 					   var jsonString = httpResponse.Content.ReadAsStringAsync().Result;
 					   MessagingCenter.Send(this, "RegisterMessage", jsonString);
-					   int USER_ID = 0;
-					   if (int.TryParse(jsonString, out USER_ID))
+					   int userid = 0;
+					   if (int.TryParse(jsonString, out userid))
 					   {
-						   if (USER_ID > 0)
+						   if (userid > 0)
 						   {
-							   Application.Current.Properties["USER_ID"] = USER_ID;
+							   Application.Current.Properties["USER_ID"] = userid;
 						   }
 					   }
 				   }

@@ -87,8 +87,8 @@ namespace NorviTix.ViewModels
                 var status = response.Content.ReadAsStringAsync().Result;
                 if (status != "0" && status != "-1")
                 {
-                    var _result = JsonConvert.DeserializeObject<FormatRows>(status);
-                    List<Scan> result = JsonConvert.DeserializeObject<List<Scan>>(_result.rows.ToString());
+                    var rows = JsonConvert.DeserializeObject<FormatRows>(status);
+                    List<Scan> result = JsonConvert.DeserializeObject<List<Scan>>(rows.rows.ToString());
                     return result.Select(n => new ScanViewModel(n)).ToList();
                 }
                 else

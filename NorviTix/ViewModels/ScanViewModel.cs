@@ -29,37 +29,37 @@ namespace NorviTix.ViewModels
                 }
                 else
                 {
-                    var _errorcodeindex = item.errorcodeindex.Split(',');
-                    int _count = _errorcodeindex.Count();
-                    int _score = 0;
-                    if (_count == 0)
+                    var errorcodes = item.errorcodeindex.Split(',');
+                    int count = errorcodes.Count();
+                    int points = 0;
+                    if (count == 0)
                     {
-                        _score = 100;
+                        points = 100;
                         detail = "目前车况良好，建议每周检查一次";
                     }
-                    else if (_count > 0 && _count <= 3)
+                    else if (count > 0 && count <= 3)
                     {
-                        _score = 95 - (10 * _count);
-                        detail = "有风险，检查到" + _count + "个故障码，建议咨询维修服务机构";
+                        points = 95 - (10 * count);
+                        detail = "有风险，检查到" + count + "个故障码，建议咨询维修服务机构";
                     }
-                    else if (_count > 3 && _count <= 6)
+                    else if (count > 3 && count <= 6)
                     {
-                        _score = 100 - (10 * _count);
-                        detail = "存在较大风险，检查到" + _count + "个故障码，请及时到维护后再使用";
+                        points = 100 - (10 * count);
+                        detail = "存在较大风险，检查到" + count + "个故障码，请及时到维护后再使用";
                     }
                     else
                     {
-                        if ((100 - (10 * _count)) <= 0)
+                        if ((100 - (10 * count)) <= 0)
                         {
-                            _score = 10;
+                            points = 10;
                         }
                         else
                         {
-                            _score = 100 - (10 * _count);
+                            points = 100 - (10 * count);
                         }
-                        detail = "存在重大风险，检查到" + _count + "个故障码，请及时到维护后再使用";
+                        detail = "存在重大风险，检查到" + count + "个故障码，请及时到维护后再使用";
                     }
-                    score = _score + "分";
+                    score = points + "分";
                 }
             }
             else

@@ -29,14 +29,14 @@ namespace NorviTix.ViewModels
                 using HttpClient httpClient = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 httpClient.BaseAddress = new Uri("http://apis.haoservice.com/weizhang/hpzl");
                 String result = (await httpClient.GetAsync("?key=YOUR_API_KEY")).Content.ReadAsStringAsync().Result;
-                var citysAPI = Newtonsoft.Json.JsonConvert.DeserializeObject<FormatRows>(result);
-                if (citysAPI.reason.ToLower() == "成功")
+                var rows = Newtonsoft.Json.JsonConvert.DeserializeObject<FormatRows>(result);
+                if (rows.reason.ToLower() == "成功")
                 {
-                    var carnoType = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NorviTix.Models.Carnotype>>(citysAPI.result.ToString());
-                    return carnoType.Select(n => new CarnotypeViewModel(n)).ToList();
+                    var carnotypes = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NorviTix.Models.Carnotype>>(rows.result.ToString());
+                    return carnotypes.Select(n => new CarnotypeViewModel(n)).ToList();
                 }
                 else {
-                    MessagingCenter.Send(this, "error", citysAPI);
+                    MessagingCenter.Send(this, "error", rows);
                     return null;
                 }
             }

@@ -41,15 +41,15 @@ namespace NorviTix.ViewModels
                 httpClient.BaseAddress = new Uri("http://apis.haoservice.com/weizhang/citys");
                 String result = (await httpClient.GetAsync("?key=YOUR_API_KEY")).Content.ReadAsStringAsync().Result;
 
-                var provinceList = Newtonsoft.Json.JsonConvert.DeserializeObject<FormatRows>(result);
-                if (provinceList.reason.ToLower() == "成功") {
-                    var citys = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Province>>(provinceList.result.ToString());
+                var rows = Newtonsoft.Json.JsonConvert.DeserializeObject<FormatRows>(result);
+                if (rows.reason.ToLower() == "成功") {
+                    var provinces = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Province>>(rows.result.ToString());
                     // Convert to view model
-                    return citys.Select(n => new SelectCitiesViewModel(n)).ToList();
+                    return provinces.Select(n => new SelectCitiesViewModel(n)).ToList();
                 }
                 else
                 {
-                    MessagingCenter.Send(this, "error", provinceList);
+                    MessagingCenter.Send(this, "error", rows);
                     return null;
                 }
             }
@@ -81,9 +81,9 @@ namespace NorviTix.ViewModels
             province = item.province;
             citys = item.citys;
 
-            var cityLIST = Newtonsoft.Json.JsonConvert.DeserializeObject<List<City>>(item.citys.ToString());
+            var cityList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<City>>(item.citys.ToString());
             // Convert to view model
-            CityList = cityLIST.Select(n => new CityViewModel(n)).ToList();
+            CityList = cityList.Select(n => new CityViewModel(n)).ToList();
 
 
             SelectCitys = new Command(() => { 

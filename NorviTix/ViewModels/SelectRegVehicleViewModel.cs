@@ -38,7 +38,7 @@ namespace NorviTix.ViewModels
             }
 
            //品牌
-            MessagingCenter.Subscribe<RegVehicleViewModel, Models.RegVehicleModel>(this, "Brand", async (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, Models.RegVehicleModel>(this, "Brand", async (sender, arg) =>
              {
                  isBrand = false;
                  isSeries = true;
@@ -52,7 +52,7 @@ namespace NorviTix.ViewModels
              }, null);
 
             //车系
-            MessagingCenter.Subscribe<RegVehicleViewModel, Models.RegVehicleModel>(this, "Series", async (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, Models.RegVehicleModel>(this, "Series", async (sender, arg) =>
              {    
                  model.seriesid = arg.seriesid;
 
@@ -66,7 +66,7 @@ namespace NorviTix.ViewModels
              }, null);
 
             //款式
-            MessagingCenter.Subscribe<RegVehicleViewModel, Models.RegVehicleModel>(this, "Style", (sener, arg) =>
+            MessagingCenter.Subscribe<RegVehicleViewModel, Models.RegVehicleModel>(this, "Style", (sender, arg) =>
                 {
                     model.styleid = arg.styleid;
 
@@ -78,7 +78,7 @@ namespace NorviTix.ViewModels
             {
                 if (keyValues == null) keyValues = string.Empty;//未输入时搜索全部
                 List<RegVehicleViewModel> data = await GetData(level);
-                List<RegVehicleViewModel> Items = new List<RegVehicleViewModel>();
+                List<RegVehicleViewModel> items = new List<RegVehicleViewModel>();
 
                 if (level == 1)
                 {
@@ -88,10 +88,10 @@ namespace NorviTix.ViewModels
                             item.brandnav.ToUpper() == keyValues.ToUpper()
                             )
                         {
-                            Items.Add(item);
+                            items.Add(item);
                         }
                     }
-                    BrandList = Items;
+                    BrandList = items;
                     GroupList(BrandList);
                 }
                 else if (level == 2)
@@ -102,10 +102,10 @@ namespace NorviTix.ViewModels
                             item.seriesnav.ToUpper() == keyValues.ToUpper()
                             )
                         {
-                            Items.Add(item);
+                            items.Add(item);
                         }
                     }
-                    SeriesList = Items;
+                    SeriesList = items;
                     GroupList(SeriesList);
                 }
                 else if (level == 3)
@@ -115,10 +115,10 @@ namespace NorviTix.ViewModels
                         if (item.stylename.ToUpper().IndexOf(keyValues.ToUpper()) > -1
                             )
                         {
-                            Items.Add(item);
+                            items.Add(item);
                         }
                     }
-                    StyleList = Items;
+                    StyleList = items;
                 }
             });
         }
@@ -182,9 +182,7 @@ namespace NorviTix.ViewModels
                 string responseText = response.Content.ReadAsStringAsync().Result;
 
                 List<Models.RegVehicleModel> dataList = JsonConvert.DeserializeObject<List<Models.RegVehicleModel>>(responseText);
-                List<RegVehicleViewModel> Items = dataList.Select(n => new RegVehicleViewModel(n)).ToList();
-
-                return Items;
+                return dataList.Select(n => new RegVehicleViewModel(n)).ToList();
             }
             catch (Exception)
             {

@@ -83,11 +83,10 @@ namespace NorviTix.ViewModels
                     client.BaseAddress = new Uri("http://cloud.fleet-service.example/vehicle/");
                     var qicheid = (string)Application.Current.Properties["qicheid"];
                     var response = await client.GetAsync(
-                        string.IsNullOrEmpty(qicheid.ToString()) ? "getqiche?isspec=1" : "getqiche?isspec=1&id=" + qicheid);
-                    var backstr = response.Content.ReadAsStringAsync().Result;
-                    var frc = JsonConvert.DeserializeObject<FormatRows>(backstr);
-                    var result = JsonConvert.DeserializeObject<Qiche>(frc.Data.ToString());
-                    return result;
+                        string.IsNullOrEmpty(qicheid) ? "getqiche?isspec=1" : "getqiche?isspec=1&id=" + qicheid);
+                    var content = response.Content.ReadAsStringAsync().Result;
+                    var rows = JsonConvert.DeserializeObject<FormatRows>(content);
+                    return JsonConvert.DeserializeObject<Qiche>(rows.Data.ToString());
                 }
                 return new Qiche();
                
